@@ -1,0 +1,22 @@
+using SegaSaturnPatcher.Helpers;
+using System.IO;
+
+namespace SegaSaturnPatcher
+{
+    public class CDStream : VCDStream
+    {
+        protected CDStream(DriveInfo driveInfo) : base((ICD)new CDDrive(driveInfo.Name)) { }
+
+        protected CDStream(string filename) : base((ICD)new CDCue(filename)) { }
+
+        public static CDStream ToCDStream(DriveInfo driveInfo)
+        {
+            return new CDStream(driveInfo);
+        }
+
+        public static CDStream ToCDStream(string cuesheet)
+        {
+            return new CDStream(cuesheet);
+        }
+    }
+}

@@ -1,0 +1,68 @@
+namespace Syncfusion.SfDataGrid.XForms.WPF
+{
+    using System.ComponentModel;
+    using System.Windows.Controls;
+    using System.Windows.Media;
+    using Xamarin.Forms;
+    using Xamarin.Forms.Platform.WPF;
+
+    internal class BorderViewRenderer : LayoutRenderer
+    {
+        internal BorderView BorderView
+        {
+            get
+            {
+                return this.Element as BorderView;
+            }
+        }
+
+        private Border nativeBorder;
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {            
+            base.OnElementPropertyChanged(sender, e);
+
+            if(e.PropertyName == "Visibility")
+            {
+                 if (!this.BorderView.Visibility)
+                    this.Control.Visibility = System.Windows.Visibility.Collapsed;
+                else
+                    this.Control.Visibility = System.Windows.Visibility.Visible;
+            }
+            else if(e.PropertyName == "BorderColor" || e.PropertyName == "BorderThickness")
+            {
+                this.nativeBorder.BorderBrush = GetBorderColor(this.BorderView.BorderColor);
+            }
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Layout> e)
+        {
+            if (e.NewElement != null)
+            {
+                nativeBorder = new Border();
+                nativeBorder.BorderBrush = GetBorderColor(this.BorderView.BorderColor);
+            }
+                       
+            base.OnElementChanged(e);
+        }
+
+        public Brush GetBorderColor(Xamarin.Forms.Color color)
+        {
+            return new SolidColorBrush(System.Windows.Media.Color.FromArgb((byte)(color.A * 255), (byte)(color.R * 255), (byte)(color.G * 255), (byte)(color.B * 255)));
+        }
+
+        /// <summary>
+        /// Releases the unmanaged resources and disposes the managed resources.
+        /// </summary>
+        /// <param name="disposing"><see langword="true"/> if this method releases both managed and unmanaged resources; <see langword="false"/> if this method releases only unmanaged resources.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                this.nativeBorder = null;
+            }
+
+            base.Dispose(disposing);
+        }
+    }
+}
