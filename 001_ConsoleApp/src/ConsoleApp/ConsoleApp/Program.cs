@@ -23,10 +23,10 @@ namespace Consolez
 
             Instance = new Program();
             var task = BuildDisc.Parse(args, Instance);
-            task.Wait();
+            ((IAsyncResult)task).AsyncWaitHandle.WaitOne();
             if (task.IsFaulted || task.Exception != null)
             {
-                Console.WriteLine(task.Exception.Message);
+                Console.WriteLine(task.Exception.GetBaseException().Message);
             }
             Console.WriteLine("Finished.");
             

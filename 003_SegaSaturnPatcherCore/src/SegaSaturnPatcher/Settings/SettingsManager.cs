@@ -5,7 +5,7 @@ namespace SegaSaturnPatcher
 {
     public static class Settings
     {
-        [Serializable]protected class InternalSettings
+        [Serializable]private class InternalSettings
         {
             public bool CueWithCCD { get; set; }
             public string ImageDirectory { get; set; }

@@ -1,0 +1,10 @@
+namespace SegaSaturnPatcher
+{
+    public enum OutputType
+    {
+        ISO,
+        BIN,
+        CCD,
+        SSCD
+    }
+}
