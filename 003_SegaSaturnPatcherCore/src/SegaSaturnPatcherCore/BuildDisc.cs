@@ -52,15 +52,7 @@ namespace SegaSaturnPatcher
             var outputFolder = Path.GetDirectoryName(Path.GetFullPath(output ?? "."));
             if (!Directory.Exists(outputFolder))
                 throw new DirectoryNotFoundException($"Folder not found: {outputFolder}");
-            if (image != null && !File.Exists(image))
-                throw new FileNotFoundException($"File not found: {image}");
-            if (image != null)
-                SelectedCDInfo.SelectGame("CD Image", null, image);
-            else
-                SelectedCDInfo.SelectGame(drive, new DriveInfo(drive), null);
-            var info = SelectedCDInfo.Instance;
-            if (info.Reader == null && info.SSCD == null)
-                throw new InvalidDataException($"Could not read a Saturn disc in {image ?? drive}.");
+            var info = Open(image, drive);
 
             if (ipbin != null)
                 info.UpdateIPBin(File.ReadAllBytes(ipbin));
@@ -68,7 +60,7 @@ namespace SegaSaturnPatcher
                 info.RegionFree();
             if (fastBoot)
                 info.FastBoot();
-            PrintDetails(info);
+            Console.Write(Details(info));
             if (extract != null)
             {
                 info.Extract(extract);
@@ -84,33 +76,51 @@ namespace SegaSaturnPatcher
             return true;
         });
 
-        private static void PrintDetails(SelectedCDInfo info)
+        /// <summary>Opens a disc image file, or a CD drive by its name or device, as SelectedCDInfo.Instance.</summary>
+        public static SelectedCDInfo Open(string image, string drive = null)
         {
-            Console.WriteLine($"Volume: {info.Volume}");
-            Console.WriteLine($"Hardware: {info.HardwareTitle}");
-            Console.WriteLine($"Maker ID: {info.MakerID}");
-            Console.WriteLine($"Product number: {info.ProductNumber}");
-            Console.WriteLine($"Version: {info.Version}");
-            Console.WriteLine($"Release date: {info.ReleaseDate}");
-            Console.WriteLine($"Device information: {info.DeviceInformation}");
-            Console.WriteLine($"Area symbols: {info.CompatibleAreaSymbols}");
-            Console.WriteLine($"Peripherals: {info.CompatiblePeripherals}");
-            Console.WriteLine($"Title: {info.GameTitle}");
-            Console.WriteLine($"IP size: 0x{info.IPSize:X}");
-            Console.WriteLine($"Stack-M: 0x{info.StackM:X8}");
-            Console.WriteLine($"Stack-S: 0x{info.StackS:X8}");
-            Console.WriteLine($"1st read address: 0x{info.ReadAddress:X8}");
-            Console.WriteLine($"1st read size: 0x{info.ReadSize:X}");
-            Console.WriteLine($"Tracks: {info.NumberOfTracks}");
+            if (image != null && !File.Exists(image))
+                throw new FileNotFoundException($"File not found: {image}");
+            if (image != null)
+                SelectedCDInfo.SelectGame("CD Image", null, image);
+            else
+                SelectedCDInfo.SelectGame(drive, new DriveInfo(drive), null);
+            var info = SelectedCDInfo.Instance;
+            if (info.Reader == null && info.SSCD == null)
+                throw new InvalidDataException($"Could not read a Saturn disc in {image ?? drive}.");
+            return info;
+        }
+
+        /// <summary>The disc's volume, IP.BIN fields, tracks and files in their disc order with their XA mode.</summary>
+        public static string Details(SelectedCDInfo info)
+        {
+            var details = new StringBuilder();
+            details.AppendLine($"Volume: {info.Volume}");
+            details.AppendLine($"Hardware: {info.HardwareTitle}");
+            details.AppendLine($"Maker ID: {info.MakerID}");
+            details.AppendLine($"Product number: {info.ProductNumber}");
+            details.AppendLine($"Version: {info.Version}");
+            details.AppendLine($"Release date: {info.ReleaseDate}");
+            details.AppendLine($"Device information: {info.DeviceInformation}");
+            details.AppendLine($"Area symbols: {info.CompatibleAreaSymbols}");
+            details.AppendLine($"Peripherals: {info.CompatiblePeripherals}");
+            details.AppendLine($"Title: {info.GameTitle}");
+            details.AppendLine($"IP size: 0x{info.IPSize:X}");
+            details.AppendLine($"Stack-M: 0x{info.StackM:X8}");
+            details.AppendLine($"Stack-S: 0x{info.StackS:X8}");
+            details.AppendLine($"1st read address: 0x{info.ReadAddress:X8}");
+            details.AppendLine($"1st read size: 0x{info.ReadSize:X}");
+            details.AppendLine($"Tracks: {info.NumberOfTracks}");
             for (int i = 0; i < info.XATracks.Count; i++)
             {
                 var track = info.XATracks[i];
-                Console.WriteLine($"Track {i + 2:D2}: {(track.IsMode2 ? "MODE2" : "AUDIO")} at {track.Sector}, {track.Length} sectors"
+                details.AppendLine($"Track {i + 2:D2}: {(track.IsMode2 ? "MODE2" : "AUDIO")} at {track.Sector}, {track.Length} sectors"
                     + (string.IsNullOrEmpty(track.CDDAFilePath) ? "" : $", CD-DA file {track.CDDAFilePath}"));
             }
-            Console.WriteLine("Files (order, name, XA mode):");
+            details.AppendLine("Files (order, name, XA mode):");
             foreach (var file in info.DriveFileOrder)
-                Console.WriteLine($"{file.Index,5} {file.FullName} {file.XAMode}");
+                details.AppendLine($"{file.Index,5} {file.FullName} {file.XAMode}");
+            return details.ToString();
         }
 
         /// <summary>Builds the selected disc, with its IP.BIN as it stands, as output of the type; returns the files written.</summary>

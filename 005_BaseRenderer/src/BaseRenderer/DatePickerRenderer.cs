@@ -2,6 +2,8 @@ using System.Windows;
 using Xamarin.Forms.Platform.WPF;
 using TextAlignment = Xamarin.Forms.TextAlignment;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.Renderers.SfDatePicker), typeof(Syncfusion.SfDataGrid.XForms.WPF.SfDatePickerRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

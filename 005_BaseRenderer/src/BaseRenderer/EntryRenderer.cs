@@ -2,6 +2,8 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.Renderers.SfEntry), typeof(Syncfusion.SfDataGrid.XForms.WPF.SfEntryRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

@@ -9,6 +9,8 @@ using Xamarin.Forms.Platform.WPF;
 using WpfMedia = System.Windows.Media;
 using XamarinForms = Xamarin.Forms;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.SfImageView), typeof(Syncfusion.SfDataGrid.XForms.WPF.SfImageViewRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     internal class SfImageViewRenderer : Xamarin.Forms.Platform.WPF.ImageRenderer

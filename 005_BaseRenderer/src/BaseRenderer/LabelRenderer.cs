@@ -4,6 +4,8 @@ using System.Windows.Controls;
 using UWPLabel = System.Windows.Controls.Label;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.SfLabel), typeof(Syncfusion.SfDataGrid.XForms.WPF.SfLableRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

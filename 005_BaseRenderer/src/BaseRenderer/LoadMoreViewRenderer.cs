@@ -3,6 +3,8 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.LoadMoreView), typeof(Syncfusion.SfDataGrid.XForms.WPF.LoadMoreViewRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

@@ -1,6 +1,8 @@
 using Xamarin.Forms.Platform.WPF;
 using TextAlignment = Xamarin.Forms.TextAlignment;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.Renderers.GridPicker), typeof(Syncfusion.SfDataGrid.XForms.WPF.SfPickerRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

@@ -1,5 +1,7 @@
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.SfProgressBar), typeof(Syncfusion.SfDataGrid.XForms.WPF.SfProgressBarRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

@@ -4,6 +4,8 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.PullToRefreshView), typeof(Syncfusion.SfDataGrid.XForms.WPF.PullToRefreshViewRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

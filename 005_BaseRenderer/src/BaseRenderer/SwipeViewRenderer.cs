@@ -3,6 +3,8 @@ using System.Windows;
 using System.Windows.Media;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.SwipeView), typeof(Syncfusion.SfDataGrid.XForms.WPF.SwipeViewRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

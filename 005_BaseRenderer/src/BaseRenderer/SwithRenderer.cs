@@ -3,10 +3,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Xamarin.Forms.Platform.WPF;
-using XForms = Xamarin.Forms;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.SfSwitchControl), typeof(Syncfusion.SfDataGrid.XForms.WPF.SfSwitchRenderer))]
 
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
+    using XForms = Xamarin.Forms;
+
     /// <summary>
     /// Represents the customized SwitchRenderer which is used to render the switch in windows platform.
     /// </summary>

@@ -2,10 +2,13 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using Xamarin.Forms.Platform.WPF;
-using XForms = Xamarin.Forms;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.VirtualizingCellsControl), typeof(Syncfusion.SfDataGrid.XForms.WPF.VirtualizingCellsControlRenderer))]
 
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
+    using XForms = Xamarin.Forms;
+
     /// <summary>
     /// Represents the customized FrameLayoutRenderer which is used to render the VirtualizingCellsControlRenderer control in windows platform.
     /// </summary>

@@ -3,6 +3,8 @@ using Syncfusion.SfDataGrid.XForms.WPF;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Syncfusion.SfDataGrid.XForms.WPF.AsyncScrolling))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

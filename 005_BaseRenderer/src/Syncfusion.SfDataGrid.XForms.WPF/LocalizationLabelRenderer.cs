@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.LocalizationLabel), typeof(Syncfusion.SfDataGrid.XForms.WPF.LocalizationLabelRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     using System;

@@ -10,6 +10,8 @@ using Syncfusion.SfDataGrid.XForms.DataPager;
 using WPFSize = System.Windows.Size;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Syncfusion.SfDataGrid.XForms.WPF.MeasureSize))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     using XForms = Xamarin.Forms;

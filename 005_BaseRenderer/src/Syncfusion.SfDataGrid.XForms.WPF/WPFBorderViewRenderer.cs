@@ -3,6 +3,8 @@ using WMedia = System.Windows.Media;
 using WControls = System.Windows.Controls;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.WPF.WPFBorderView), typeof(Syncfusion.SfDataGrid.XForms.WPF.WPFBorderViewRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     class WPFBorderViewRenderer : ViewRenderer<WPFBorderView, WControls.Border>

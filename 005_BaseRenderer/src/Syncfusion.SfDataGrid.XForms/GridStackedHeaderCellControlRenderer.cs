@@ -5,6 +5,8 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.GridStackedHeaderCellControl), typeof(Syncfusion.SfDataGrid.XForms.WPF.GridStackedHeaderCellControlRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     internal class GridStackedHeaderCellControlRenderer : GridHeaderCellControlRenderer

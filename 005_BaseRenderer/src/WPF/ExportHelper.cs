@@ -4,6 +4,8 @@ using Syncfusion.SfDataGrid.XForms;
 using Syncfusion.SfDataGrid.XForms.WPF;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Syncfusion.SfDataGrid.XForms.WPF.ExportHelper))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

@@ -8,6 +8,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Syncfusion.GridCommon.ScrollAxis;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.ExtendedScrollView), typeof(Syncfusion.SfDataGrid.XForms.WPF.ExtendedScrollViewRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

@@ -7,6 +7,8 @@ using System.ComponentModel;
 using System.Windows;
 using SWOrientation = System.Windows.Controls.Orientation;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.DataPager.Header), typeof(Syncfusion.SfDataGrid.XForms.WPF.HeaderRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     class HeaderRenderer : LayoutRenderer

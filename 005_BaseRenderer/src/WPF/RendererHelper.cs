@@ -57,11 +57,16 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                 1 && element.DataColumn.DataRow.DataGrid.IndentColumnWidth == 0 && element.DataColumn.ColumnIndex == element.DataColumn.Renderer.DataGrid.GroupColumnDescriptions.Count;
         }
 
-        internal static Color GetWindowsColor(Xamarin.Forms.Color xColor)
+        internal static Color GetWindowsColor(this Xamarin.Forms.Color xColor)
         {
             return Color.FromArgb((byte)(xColor.A * 255), (byte)(xColor.R * 255), (byte)(xColor.G * 255), (byte)(xColor.B * 255));
         }
         
+        internal static IVisualElementRenderer GetOrCreateRenderer(this VisualElement view)
+        {
+            return Xamarin.Forms.Platform.WPF.Platform.GetOrCreateRenderer(view);
+        }
+
         internal static void UpdateContent(View content, Border border)
         {
             if (content != null)

@@ -18,6 +18,8 @@ using XLayout = Xamarin.Forms.Layout;
 using XView = Xamarin.Forms.View;
 using XGrid = Xamarin.Forms.Grid;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.SfDataGrid), typeof(Syncfusion.SfDataGrid.XForms.WPF.SfDataGridControlRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     class SfDataGridControlRenderer : LayoutRenderer

@@ -5,6 +5,8 @@ using SWCStackPanel = System.Windows.Controls.StackPanel;
 using SWOrientation = System.Windows.Controls.Orientation;
 using System.Windows;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.DataPager.Footer), typeof(Syncfusion.SfDataGrid.XForms.WPF.FooterRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     class FooterRenderer : LayoutRenderer

@@ -12,6 +12,9 @@ using WLineCap = System.Windows.Media.PenLineCap;
 using WPoint = System.Windows.Point;
 using WRectangle = System.Windows.Shapes.Rectangle;
 using WSize = System.Windows.Size;
+using SolidColorBrush = System.Windows.Media.SolidColorBrush;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.XForms.Border.SfBorder), typeof(Syncfusion.XForms.WPF.Border.SfBorderRenderer))]
 
 namespace Syncfusion.XForms.WPF.Border
 {

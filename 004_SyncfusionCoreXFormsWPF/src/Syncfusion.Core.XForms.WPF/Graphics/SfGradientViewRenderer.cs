@@ -9,6 +9,8 @@ using WRadialGradientBrush = System.Windows.Media.RadialGradientBrush;
 using WPoint = System.Windows.Point;
 using System.Windows.Controls;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.XForms.Graphics.SfGradientView), typeof(Syncfusion.XForms.WPF.Graphics.SfGradientViewRenderer))]
+
 namespace Syncfusion.XForms.WPF.Graphics
 {
     public class SfGradientViewRenderer : ViewRenderer<SfGradientView, Panel>

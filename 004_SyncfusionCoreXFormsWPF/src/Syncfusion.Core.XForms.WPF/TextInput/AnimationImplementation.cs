@@ -6,6 +6,8 @@ using System.Windows.Media.Animation;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Syncfusion.XForms.UWP.TextInputLayout.AnimationImplementation))]
+
 namespace Syncfusion.XForms.UWP.TextInputLayout
 {
     using Syncfusion.XForms.TextInputLayout;

@@ -3,6 +3,8 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Syncfusion.XForms.WPF.Core.MeasureTextSize))]
+
 namespace Syncfusion.XForms.WPF.Core
 {
     /// <summary>

@@ -1,6 +1,7 @@
 using System.Windows.Controls;
 using System.Windows.Media;
 using Xamarin.Forms;
+using SolidColorBrush = System.Windows.Media.SolidColorBrush;
 
 namespace Syncfusion.XForms.WPF.Core
 {

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.GridIndentCell), typeof(Syncfusion.SfDataGrid.XForms.WPF.GridIndentCellRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     using System.Linq;
@@ -6,6 +8,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
     using Syncfusion.Data;
     using Xamarin.Forms;
     using Xamarin.Forms.Platform.WPF;
+    using SolidColorBrush = System.Windows.Media.SolidColorBrush;
 
     /// <summary>
     /// Class GridIndentCellRenderer

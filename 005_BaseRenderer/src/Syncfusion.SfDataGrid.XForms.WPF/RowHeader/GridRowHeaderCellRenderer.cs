@@ -11,6 +11,8 @@ using Timer = System.Windows.Threading.DispatcherTimer;
 using Syncfusion.Data;
 using Syncfusion.Data.Extensions;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.GridRowHeaderCell), typeof(Syncfusion.SfDataGrid.XForms.WPF.GridRowHeaderCellRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     internal class GridRowHeaderCellRenderer : ViewRenderer<GridRowHeaderCell, Border>

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.BorderView), typeof(Syncfusion.SfDataGrid.XForms.WPF.BorderViewRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     using System.ComponentModel;
@@ -5,6 +7,8 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
     using System.Windows.Media;
     using Xamarin.Forms;
     using Xamarin.Forms.Platform.WPF;
+    using Brush = System.Windows.Media.Brush;
+    using SolidColorBrush = System.Windows.Media.SolidColorBrush;
 
     internal class BorderViewRenderer : LayoutRenderer
     {

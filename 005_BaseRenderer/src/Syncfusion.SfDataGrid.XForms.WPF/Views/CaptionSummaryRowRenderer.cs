@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.CaptionSummaryRowControl), typeof(Syncfusion.SfDataGrid.XForms.WPF.CaptionSummaryRowRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     using System.ComponentModel;

@@ -12,6 +12,8 @@ using Color = System.Windows.Media.Color;
 using Colors = System.Windows.Media.Colors;
 using ContentView = Xamarin.Forms.ContentView;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.DataPager.NumericButton), typeof(Syncfusion.SfDataGrid.XForms.WPF.NumericButtonRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

@@ -7,6 +7,8 @@ using Syncfusion.SfDataGrid.XForms.DataPager;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.DataPager.PagerScrollView), typeof(Syncfusion.SfDataGrid.XForms.WPF.PagerScrollViewRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

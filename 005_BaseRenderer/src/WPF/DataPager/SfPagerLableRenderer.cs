@@ -6,6 +6,8 @@ using Syncfusion.SfDataGrid.XForms.DataPager;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.DataPager.SfPagerLabel), typeof(Syncfusion.SfDataGrid.XForms.WPF.SfPagerLableRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
         /// <summary>

@@ -1,6 +1,8 @@
 using System.Linq;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.GridTableSummaryCell), typeof(Syncfusion.SfDataGrid.XForms.WPF.GridTableCellRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     internal class GridTableCellRenderer : GridSummaryCellRenderer

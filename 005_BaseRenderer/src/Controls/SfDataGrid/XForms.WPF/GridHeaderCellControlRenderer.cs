@@ -7,6 +7,8 @@ using System.Windows.Media;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.WPF;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.GridHeaderCellControl), typeof(Syncfusion.SfDataGrid.XForms.WPF.GridHeaderCellControlRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     internal class GridHeaderCellControlRenderer : ViewRenderer<GridHeaderCellControl, FrameworkElement>

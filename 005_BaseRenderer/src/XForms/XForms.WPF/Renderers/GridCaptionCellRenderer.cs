@@ -6,6 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Rectangle = Xamarin.Forms.Rectangle;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.GridCaptionSummaryCell), typeof(Syncfusion.SfDataGrid.XForms.WPF.GridCaptionCellRenderer))]
+
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {
     /// <summary>

@@ -4,8 +4,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Syncfusion.UI.Xaml.Grid;
 using Xamarin.Forms.Platform.WPF;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.GridCell), typeof(Syncfusion.SfDataGrid.XForms.WPF.GridCellRenderer))]
 
 namespace Syncfusion.SfDataGrid.XForms.WPF
 {

@@ -1,10 +1,11 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Syncfusion.UI.Xaml.Grid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.WPF;
 using XGrid = Syncfusion.SfDataGrid.XForms;
+
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.GridGroupSummaryCell), typeof(Syncfusion.SfDataGrid.XForms.WPF.GridGroupSummaryCellRenderer))]
 
 namespace Syncfusion.SfDataGrid.XForms.WPF
 { 
