@@ -32,6 +32,7 @@ namespace Xamarin.Forms.WPF
                     counter &= 0xFFFFFFF;
                 }
                 System.Windows.Application.Current.MainWindow = mainWindow;
+                System.Windows.Application.Current.Shutdown();
             }
             else
                 mainWindow.Show();

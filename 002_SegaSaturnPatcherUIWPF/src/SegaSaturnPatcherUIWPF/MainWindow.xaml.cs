@@ -64,6 +64,7 @@ namespace Xamarin.Forms.WPF
         public void Show()
         {
             SfDataGridRenderer.Init();
+            Syncfusion.XForms.WPF.Border.SfBorderRenderer.Init();
 
             MainAssembly = Assembly.GetExecutingAssembly();
             AppDomain.CurrentDomain.AssemblyResolve += OnResolveAssembly;
@@ -76,10 +77,10 @@ namespace Xamarin.Forms.WPF
             Xamarin.Forms.Forms.Init(assembliesToInclude);
 
             this.app = new global::SegaSaturnPatcher.App(this, 0);
-            if (this.Width != 0)
+            if (SegaSaturnPatcher.Settings.Width != 0)
                 this.Width = SegaSaturnPatcher.Settings.Width;
 
-            if (this.Height != 0)
+            if (SegaSaturnPatcher.Settings.Height != 0)
                 this.Height = SegaSaturnPatcher.Settings.Height;
 
             base.LoadApplication(app);
