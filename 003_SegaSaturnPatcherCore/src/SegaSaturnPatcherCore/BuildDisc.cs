@@ -49,8 +49,8 @@ namespace SegaSaturnPatcher
             var outputType = OutputType.ISO;
             if (output != null && !Enum.TryParse(type, true, out outputType))
                 throw new ArgumentException($"Unknown output type: {type}");
-            var outputFolder = Path.GetDirectoryName(Path.GetFullPath(output ?? "."));
-            if (!Directory.Exists(outputFolder))
+            var outputFolder = output == null ? null : Path.GetDirectoryName(Path.GetFullPath(output));
+            if (output != null && !Directory.Exists(outputFolder))
                 throw new DirectoryNotFoundException($"Folder not found: {outputFolder}");
             var info = Open(image, drive);
 
