@@ -208,8 +208,8 @@ namespace SegaSaturnPatcher.ISO9660
             output.Write(info.IPBin.Data, 0, info.IPBin.Data.Length);
             output.Write(VolumeDescriptor());
             var terminator = new byte[2048];
-            Encoding.ASCII.GetBytes("\u00ffCD001\u0001").CopyTo(terminator, 0);
             terminator[0] = 255;
+            Encoding.ASCII.GetBytes("CD001\u0001").CopyTo(terminator, 1);
             output.Write(terminator);
             output.Write(PathTable(false));
             output.Write(PathTable(true));
