@@ -21,8 +21,8 @@ namespace SegaSaturnPatcher
             var volumeSize = 0;
             if (stream.Length == 0 || stream.Length >= 17 * 2048)
             {
-                stream.Position = 16 * 2048 + 80;
-                volumeSize = BitConverter.ToInt32(stream.ReadBytes(4), 0);
+                stream.Position = 16 * 2048;
+                volumeSize = BitConverter.ToInt32(stream.ReadBytes(2048), 80);
             }
             sectors = Math.Max((int)(stream.Length / 2048), volumeSize);
         }
@@ -39,7 +39,7 @@ namespace SegaSaturnPatcher
             return mount?[0] ?? throw new FileNotFoundException($"No device for drive {driveName}");
         }
 
-        private FileStream Open() => new FileStream(device, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+        private FileStream Open() => new FileStream(device, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 0);
 
         public List<int> GetTracks() => new List<int> { 0 };
 
