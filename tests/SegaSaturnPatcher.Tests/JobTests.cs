@@ -58,6 +58,15 @@ namespace SegaSaturnPatcher.Tests
         }
 
         [Fact]
+        public void AnImageThatFailsToOpenPrintsItsCauseAndLeavesNoDiscSelected()
+        {
+            var cue = Path.Combine(Disc.NewFolder(), "lost.cue");
+            File.WriteAllText(cue, "FILE \"lost.bin\" BINARY\n  TRACK 01 MODE1/2352\n    INDEX 01 00:00:00\n");
+            Assert.Contains(Path.ChangeExtension(cue, ".bin"), Disc.Run(cue));
+            Assert.Null(SelectedCDInfo.Instance);
+        }
+
+        [Fact]
         public void RegionFreeAndFastBootAreInTheBuiltIso()
         {
             var iso = Path.Combine(Disc.NewFolder(), "new.iso");
