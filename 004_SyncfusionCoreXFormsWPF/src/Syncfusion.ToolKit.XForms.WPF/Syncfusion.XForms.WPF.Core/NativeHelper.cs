@@ -15,7 +15,7 @@ namespace Syncfusion.XForms.WPF.Core
 
         internal static System.Windows.FontStyle ConvertToNativeStyle(this FontAttributes fontAttributes, float fontSize = 0)
         {
-            if (fontAttributes == FontAttributes.None)
+            if (!fontAttributes.HasFlag(FontAttributes.Italic))
                 return System.Windows.FontStyles.Normal;
             else if (fontAttributes == FontAttributes.Italic)
                 return System.Windows.FontStyles.Italic;
