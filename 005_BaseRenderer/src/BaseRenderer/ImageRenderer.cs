@@ -47,7 +47,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                 case XamarinForms.Aspect.AspectFill:
                     return WpfMedia.Stretch.UniformToFill;
                 case XamarinForms.Aspect.Fill:
-                    return WpfMedia.Stretch.None;
+                    return WpfMedia.Stretch.Fill;
                 default:
                     return WpfMedia.Stretch.Uniform;
             }

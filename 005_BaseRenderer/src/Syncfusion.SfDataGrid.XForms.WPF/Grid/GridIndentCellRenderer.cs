@@ -215,8 +215,8 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                             Rect = new System.Windows.Rect(
                             this.Element.Clip.Left,
                             this.Element.Clip.Top,
-                            this.Element.Clip.Right,
-                            this.Element.Clip.Bottom),
+                            this.Element.Clip.Width,
+                            this.Element.Clip.Height),
                         };
                     }
                     else

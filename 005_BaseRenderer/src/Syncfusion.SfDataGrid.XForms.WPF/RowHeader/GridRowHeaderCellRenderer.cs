@@ -125,8 +125,8 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         bool IsDraggable(RowType rowtype)
         {
             if (rowtype == RowType.TableSummaryRow || rowtype == RowType.HeaderRow || rowtype == RowType.SummaryRow)
-                return true;
-            return false;
+                return false;
+            return true;
         }
 
         private void StartLongPressTimer()

@@ -36,6 +36,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             else if(e.PropertyName == "BorderColor" || e.PropertyName == "BorderThickness")
             {
                 this.nativeBorder.BorderBrush = GetBorderColor(this.BorderView.BorderColor);
+                this.nativeBorder.BorderThickness = new System.Windows.Thickness(this.BorderView.BorderThickness);
             }
         }
 
@@ -45,9 +46,17 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             {
                 nativeBorder = new Border();
                 nativeBorder.BorderBrush = GetBorderColor(this.BorderView.BorderColor);
+                nativeBorder.BorderThickness = new System.Windows.Thickness(this.BorderView.BorderThickness);
             }
                        
             base.OnElementChanged(e);
+            if (e.NewElement != null)
+            {
+                // The layout's panel arranges only the children of the element, so the border is drawn over them at the panel's size.
+                Panel.SetZIndex(nativeBorder, int.MaxValue);
+                this.Control.Children.Add(nativeBorder);
+                this.Control.SizeChanged += (s, args) => nativeBorder?.Arrange(new System.Windows.Rect(args.NewSize));
+            }
         }
 
         public Brush GetBorderColor(Xamarin.Forms.Color color)

@@ -321,7 +321,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                         var height = SfDataGridHelpers.GetSpannedRowHeight(Element.DataColumn.Renderer.DataGrid, this.Element.DataColumn);
                         Control.Clip = new System.Windows.Media.RectangleGeometry()
                         {
-                            Rect = new Rect(this.Element.Clip.Left, this.Element.Clip.Top - height, this.Element.Clip.Right, this.Element.Clip.Bottom + height)
+                            Rect = new Rect(this.Element.Clip.Left, this.Element.Clip.Top - height, this.Element.Clip.Width, this.Element.Clip.Height + 2 * height)
                         };
                     }
                     else

@@ -60,6 +60,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             else
             {
                 this.border.BorderBrush = new SolidColorBrush(Colors.Black);
+                return;
             }
             var rowData = this.Element.DataColumn.RowData as Syncfusion.Data.Group;
             SfDataGrid dataGrid = Element.DataColumn.Renderer.DataGrid;
@@ -276,7 +277,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             {
                 if (Element.Clip != Rectangle.Zero)
                 {
-                    Control.Clip = new RectangleGeometry() { Rect = new Rect(Element.Clip.Left, Element.Clip.Top, Element.Clip.Right, Element.Clip.Bottom) };
+                    Control.Clip = new RectangleGeometry() { Rect = new Rect(Element.Clip.Left, Element.Clip.Top, Element.Clip.Width, Element.Clip.Height) };
                 }
                 else
                     Control.Clip = null;

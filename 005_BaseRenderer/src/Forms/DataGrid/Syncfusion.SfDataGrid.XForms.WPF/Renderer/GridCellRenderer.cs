@@ -66,7 +66,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             {
                 if (this.Element.Clip != Xamarin.Forms.Rectangle.Zero)
                 {
-                    this.Control.Clip = new System.Windows.Media.RectangleGeometry { Rect = new Rect(this.Element.Clip.Left, this.Element.Clip.Top, this.Element.Clip.Right, this.Element.Clip.Bottom) };
+                    this.Control.Clip = new System.Windows.Media.RectangleGeometry { Rect = new Rect(this.Element.Clip.Left, this.Element.Clip.Top, this.Element.Clip.Width, this.Element.Clip.Height) };
                 }
                 else
                 {
