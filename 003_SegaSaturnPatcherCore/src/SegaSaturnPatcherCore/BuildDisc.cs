@@ -85,10 +85,7 @@ namespace SegaSaturnPatcher
                 SelectedCDInfo.SelectGame("CD Image", null, image);
             else
                 SelectedCDInfo.SelectGame(drive, new DriveInfo(drive), null);
-            var info = SelectedCDInfo.Instance;
-            if (info.Reader == null && info.SSCD == null)
-                throw new InvalidDataException($"Could not read a Saturn disc in {image ?? drive}.");
-            return info;
+            return SelectedCDInfo.Instance;
         }
 
         /// <summary>The disc's volume, IP.BIN fields, tracks and files in their disc order with their XA mode.</summary>
