@@ -17,9 +17,9 @@ namespace Consolez
 
         private static void Main(string[] args)
         {
-            var text = "Sega Saturn Patcher (C) 2020 Example Author author@mail.example";
+            var banner = "Sega Saturn Patcher (C) 2020 Example Author author@mail.example";
             var version = Assembly.Load("SegaSaturnPatcherCore").GetName().Version;
-            Console.WriteLine(text + $" {version}" ?? "");
+            Console.WriteLine(banner + $" {version}");
 
             Instance = new Program();
             var task = BuildDisc.Parse(args, Instance);
@@ -42,7 +42,7 @@ namespace Consolez
             throw new NotSupportedException();
         }
 
-        public string FolderDialog(string defaultFileNamestring, string defaultPath)
+        public string FolderDialog(string defaultFileName, string defaultPath)
         {
             throw new NotSupportedException();
         }

@@ -5,9 +5,9 @@ namespace SegaSaturnPatcher
 {
     public class CDStream : VCDStream
     {
-        protected CDStream(DriveInfo driveInfo) : base((ICD)new CDDrive(driveInfo.Name)) { }
+        protected CDStream(DriveInfo driveInfo) : base(new CDDrive(driveInfo.Name)) { }
 
-        protected CDStream(string filename) : base((ICD)new CDCue(filename)) { }
+        protected CDStream(string filename) : base(new CDCue(filename)) { }
 
         public static CDStream ToCDStream(DriveInfo driveInfo)
         {

@@ -20,20 +20,20 @@ namespace SegaSaturnPatcher
         {
             methods.EnablePassword = true;
             string password = methods.GetPassword();
-            string text = Path.Combine(Directory.GetCurrentDirectory(), "script.sh");
-            if (File.Exists(text))
+            string script = Path.Combine(Directory.GetCurrentDirectory(), "script.sh");
+            if (File.Exists(script))
             {
-                File.SetAttributes(text, FileAttributes.Normal);
-                File.Delete(text);
+                File.SetAttributes(script, FileAttributes.Normal);
+                File.Delete(script);
             }
             string quotedPath = "'" + (path ?? string.Empty).Replace("'", "'\\''") + "'";
-            File.WriteAllText(text, "sudo -S chmod 444 " + quotedPath + "\n");
+            File.WriteAllText(script, "sudo -S chmod 444 " + quotedPath + "\n");
             using (Process process = new Process())
             {
                 process.StartInfo = new ProcessStartInfo()
                 {
                     FileName = "/bin/bash",
-                    Arguments = text,
+                    Arguments = script,
                     UseShellExecute = false,
                     RedirectStandardInput = true,
                     RedirectStandardOutput = true
@@ -50,8 +50,8 @@ namespace SegaSaturnPatcher
                 }
                 process.WaitForExit();
             }
-            File.SetAttributes(text, FileAttributes.Normal);
-            File.Delete(text);
+            File.SetAttributes(script, FileAttributes.Normal);
+            File.Delete(script);
         }
     }
 }

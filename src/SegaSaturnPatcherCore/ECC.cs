@@ -61,9 +61,8 @@ namespace SegaSaturnPatcher
                         ecc_b ^= temp;
                         ecc_a = ecc_f_lut[ecc_a];
                     }
-                    catch(Exception e)
+                    catch(Exception)
                     {
-                        string message = e.Message.ToString();
                     }
                 }
                 ecc_a = ecc_f_lut[ecc_a];
@@ -77,7 +76,7 @@ namespace SegaSaturnPatcher
         {
             uint edc = 0;
             foreach (byte s in src)
-                edc = (edc >> 8) ^ edc_lut[((int)edc ^ s) & 0xff];
+                edc = (edc >> 8) ^ edc_lut[(edc ^ s) & 0xff];
             byte[] arr = new byte[288];
             arr[0] = (byte)(edc & 0xff);
             arr[1] = (byte)((edc >> 8) & 0xff);

@@ -74,7 +74,7 @@ namespace SegaSaturnPatcher.Tests
             var unpatched = new IPBin(Disc.IPBin());
             unpatched.FastBoot();
             Assert.Equal(new byte[] { 0x00, 0x0B, 0x00, 0x09 }, unpatched.Data.Skip(0xE20).Take(4));
-            Assert.False(new IPBin(Disc.IPBin()) { }.CompatiblePeripherals.Contains('K'));
+            Assert.False(new IPBin(Disc.IPBin()).CompatiblePeripherals.Contains('K'));
         }
 
         [Fact]

@@ -49,9 +49,8 @@ namespace SegaSaturnPatcher.ISO9660
                         b ^= c;
                         a = ecc_f_lut[a];
                     }
-                    catch(Exception e)
+                    catch(Exception)
                     {
-                        e.Message.ToString();
                     }
                 }
                 src[offset + major + major_count] = (src[offset + major] = ecc_b_lut[ecc_f_lut[a] ^ b]);
@@ -95,7 +94,7 @@ namespace SegaSaturnPatcher.ISO9660
 
         public byte[] GenerateECC(byte[] sector, byte mode)
         {
-            var header = GetHeader(mode);
+            GetHeader(mode);
             byte[] w = syncHeader.Concat(sector).ToArray();
             w = w.Concat(ComputeBlock(w)).ToArray();
             ComputeBlock(w, 0x56, 0x18, 0x02, 0x56, 0x81C);
