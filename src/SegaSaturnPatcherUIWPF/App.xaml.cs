@@ -16,10 +16,9 @@ namespace Xamarin.Forms.WPF
             var version = Assembly.Load("SegaSaturnPatcherCore").GetName().Version;
             Console.WriteLine("Sega Saturn Patcher (C) 2022 BrinoRex author@example.com" + $" {version}");
 
-            var window = new MainWindow();
-            MainWindow = window;
+            var mainWindow = new MainWindow();
+            MainWindow = mainWindow;
 
-            var mainWindow = MainWindow as MainWindow;
             Console.WriteLine("XXXXXXXXXXXXXXXXX");
             if (e.Args.Length != 0)
             {

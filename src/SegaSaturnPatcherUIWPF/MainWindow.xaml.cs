@@ -52,10 +52,10 @@ namespace Xamarin.Forms.WPF
                 using (var stream = MainAssembly?.GetManifestResourceStream(path)) {
                
                     if (stream == null) 
-                        return (Assembly)null;
-                    byte[] numArray = new byte[stream.Length];
-                    int num = (int)stream.Read(numArray, 0, numArray.Length);
-                    return System.Reflection.Assembly.Load(numArray);
+                        return null;
+                    byte[] assemblyBytes = new byte[stream.Length];
+                    stream.Read(assemblyBytes, 0, assemblyBytes.Length);
+                    return System.Reflection.Assembly.Load(assemblyBytes);
                 }
             }
 
@@ -156,8 +156,7 @@ namespace Xamarin.Forms.WPF
             //Note, (not thoroughly tested), should work with binary and index based filtering
             if (!string.IsNullOrEmpty(filter))
             {
-                var tmp = filter.Split("|").Where(w => !w.Contains('(')).ToList().Select(s => Path.GetExtension(s)).ToList().IndexOf(extension);
-                fileDialog.FilterIndex = tmp + 1;
+                fileDialog.FilterIndex = filter.Split("|").Where(w => !w.Contains('(')).ToList().Select(s => Path.GetExtension(s)).ToList().IndexOf(extension) + 1;
             }
 
             if (!string.IsNullOrEmpty(defaultPath))
@@ -215,16 +214,12 @@ namespace Xamarin.Forms.WPF
 
         public async Task<bool> DisplayAlert(string title, string message, string yes, string no)
         {
-            var test = this.Application.MainPage.DisplayAlert(title, message, yes, no);
-            await test;
-            var val = test.Result;
-            return val;
+            return await this.Application.MainPage.DisplayAlert(title, message, yes, no);
         }
 
         public Task OpenWindowAsync(Uri uri)
         {
-            var result = Task.Run(() => uri == null ? null : System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(uri.ToString()) { UseShellExecute = true }));
-            return result;
+            return Task.Run(() => uri == null ? null : System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(uri.ToString()) { UseShellExecute = true }));
         }
 
         private void FormsApplicationPage_DragLeave(object sender, System.Windows.DragEventArgs e)
@@ -233,7 +228,6 @@ namespace Xamarin.Forms.WPF
             {
                 app.OnDragOver(sender, e.Data.GetData(System.Windows.DataFormats.FileDrop, true) as string[], e.GetPosition(this).X, e.GetPosition(this).Y);
             }
-            var s3 = e.Source.ToString();
         }
 
         private void FormsApplicationPage_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
