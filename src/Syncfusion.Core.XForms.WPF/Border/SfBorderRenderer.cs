@@ -67,7 +67,7 @@ namespace Syncfusion.XForms.WPF.Border
         /// attribute on your custom renderer class.</remarks>
         public static void Init()
         {
-            var temp = new SfBorderRenderer();
+            new SfBorderRenderer();
         }
 
         /// <summary>

@@ -9,8 +9,7 @@ namespace Syncfusion.XForms.WPF.Core
     {
         internal static SolidColorBrush ToNativeColor(this Xamarin.Forms.Color color)
         {
-            System.Windows.Media.Color _mediaColor = System.Windows.Media.Color.FromArgb((byte)(color.A * 255), (byte)(color.R * 255), (byte)(color.G * 255), (byte)(color.B * 255));
-            return new SolidColorBrush(_mediaColor);
+            return new SolidColorBrush(System.Windows.Media.Color.FromArgb((byte)(color.A * 255), (byte)(color.R * 255), (byte)(color.G * 255), (byte)(color.B * 255)));
         }
 
         internal static System.Windows.FontStyle ConvertToNativeStyle(this FontAttributes fontAttributes, float fontSize = 0)

@@ -95,7 +95,6 @@ namespace Syncfusion.XForms.UWP.TextInputLayout
                 nativeTextBlock = renderer.GetNativeElement() as TextBlock;
 
                 if (nativeTextBlock != null) {
-                   nativeTextBlock = nativeTextBlock;
                     TransformGroup myTransformGroup = new TransformGroup();
                     scaleTransform = new ScaleTransform();
                     translateTransform = new TranslateTransform();
@@ -112,33 +111,33 @@ namespace Syncfusion.XForms.UWP.TextInputLayout
         void SetStoryboard(int duration)
         {
             storyboard = new Storyboard();
-            SineEase circle = new SineEase() { EasingMode = EasingMode.EaseInOut };
+            SineEase sineEase = new SineEase() { EasingMode = EasingMode.EaseInOut };
             var xPositionAnimation = new DoubleAnimation
             {
                 Duration = new Duration(TimeSpan.FromMilliseconds(duration)),
                 AutoReverse = false,
-                EasingFunction = circle
+                EasingFunction = sineEase
             };
 
             var yPositionAnimation = new DoubleAnimation
             {
                 Duration = new Duration(TimeSpan.FromMilliseconds(duration)),
                 AutoReverse = false,
-                EasingFunction = circle
+                EasingFunction = sineEase
             };
 
             var xScalable = new DoubleAnimation
             {
                 Duration = new Duration(TimeSpan.FromMilliseconds(duration)),
                 AutoReverse = false,
-                EasingFunction = circle
+                EasingFunction = sineEase
             };
 
             var yScalable = new DoubleAnimation
             {
                 Duration = new Duration(TimeSpan.FromMilliseconds(duration)),
                 AutoReverse = false,
-                EasingFunction = circle
+                EasingFunction = sineEase
             };
 
             Storyboard.SetTarget(xPositionAnimation, nativeTextBlock);
