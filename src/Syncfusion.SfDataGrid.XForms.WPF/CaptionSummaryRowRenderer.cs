@@ -40,11 +40,6 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Layout> e)
         {
             base.OnElementChanged(e);
-
-            if (e.NewElement == null)
-            {
-                var oldView = e.OldElement;
-            }
         }
         
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)

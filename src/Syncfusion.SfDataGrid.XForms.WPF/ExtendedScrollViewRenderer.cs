@@ -224,9 +224,9 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
 
         private void OnExtendedScrollViewRendererManipulationStarted(object sender, ManipulationStartedEventArgs e)
         {
-            startX = (double)Container.HorizontalOffset;
+            startX = Container.HorizontalOffset;
 
-            startY = (double)Container.VerticalOffset;
+            startY = Container.VerticalOffset;
 
             starttime = DateTime.Now;
         }
@@ -339,9 +339,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
 
             Container.ScrollState = ScrollState.Fling;
 
-            var SuggestedOffset = e.Delta;
-
-            ScrollView.ScrollToVerticalOffset(ScrollView.VerticalOffset - SuggestedOffset);
+            ScrollView.ScrollToVerticalOffset(ScrollView.VerticalOffset - e.Delta);
 
             e.Handled = true;
         }

@@ -97,7 +97,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                 this.isReleased = true;
             }
 
-            var timeNow = DateTime.Now.Ticks / 10000;
+            var timeNow = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
 
             if (this.previousClickTime == 0 || timeNow - this.previousClickTime > 250)
             {

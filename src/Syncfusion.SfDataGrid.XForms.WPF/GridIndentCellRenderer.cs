@@ -87,7 +87,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            if (!(this.Element.Parent as VirtualizingCellsControl is VirtualizingCellsControl))
+            if (!(this.Element.Parent is VirtualizingCellsControl))
             {
                 return;
             }

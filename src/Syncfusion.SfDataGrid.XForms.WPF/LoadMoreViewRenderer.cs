@@ -18,7 +18,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             base.OnElementPropertyChanged(sender, e);
             if (e.PropertyName == "BackgroundColor")
             {
-                ((Panel)Control).Background = new SolidColorBrush(Element.BackgroundColor.ToMediaColor());
+                Control.Background = new SolidColorBrush(Element.BackgroundColor.ToMediaColor());
             }
         }
     }

@@ -113,7 +113,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                 if (view is Xamarin.Forms.Entry)
                 {
                     var entry = Xamarin.Forms.Platform.WPF.Platform.GetOrCreateRenderer(view).GetNativeElement() as TextBox;
-                    switch ((SWINPUTKey)e.Key)
+                    switch (e.Key)
                     {
                         case SWINPUTKey.ImeConvert:
                         case SWINPUTKey.ImeNonConvert:
@@ -147,7 +147,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                 else if (view is Syncfusion.SfDataGrid.XForms.Renderers.GridPicker)
                 {
                     var cmb = Xamarin.Forms.Platform.WPF.Platform.GetOrCreateRenderer(view).GetNativeElement() as ComboBox;
-                    switch ((SWINPUTKey)e.Key)
+                    switch (e.Key)
                     {
                         case SWINPUTKey.Return:
                         case SWINPUTKey.Escape:
@@ -159,7 +159,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                 else if (view is Syncfusion.SfDataGrid.XForms.Renderers.SfDatePicker)
                 {
                     var datepicker = Xamarin.Forms.Platform.WPF.Platform.GetOrCreateRenderer(view).GetNativeElement() as DatePicker;
-                    switch ((SWINPUTKey)e.Key)
+                    switch (e.Key)
                     {
                         case SWINPUTKey.Return:
                         case SWINPUTKey.Escape:

@@ -59,8 +59,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             {                
                     if (this.VirtualizingCellsControl.Clip != XForms.Rectangle.Zero)
                     {
-                        var parentCanvas = this.Control;
-                        parentCanvas.Clip = new RectangleGeometry() { Rect = new Rect(this.VirtualizingCellsControl.Clip.X, this.VirtualizingCellsControl.Clip.Y, this.VirtualizingCellsControl.Clip.Width, this.VirtualizingCellsControl.Clip.Height) };
+                        this.Control.Clip = new RectangleGeometry() { Rect = new Rect(this.VirtualizingCellsControl.Clip.X, this.VirtualizingCellsControl.Clip.Y, this.VirtualizingCellsControl.Clip.Width, this.VirtualizingCellsControl.Clip.Height) };
                     }
                     else
                     {
