@@ -473,8 +473,8 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
 
         private void UpdateOffsetForPixelLineScrolling()
         {
-            var columnVisibleLineInfo = Container.ScrollRows.GetVisibleLineAtLineIndex(Container.ScrollRows.ScrollLineIndex);
-            var rowVisibleLineInfo = Container.ScrollColumns.GetVisibleLineAtLineIndex(Container.ScrollColumns.ScrollLineIndex);
+            var rowVisibleLineInfo = Container.ScrollRows.GetVisibleLineAtLineIndex(Container.ScrollRows.ScrollLineIndex);
+            var columnVisibleLineInfo = Container.ScrollColumns.GetVisibleLineAtLineIndex(Container.ScrollColumns.ScrollLineIndex);
             var lastVisibleRowInfo = Container.ScrollRows.LastBodyVisibleLine;
             var lastVisibleColumnInfo = Container.ScrollColumns.LastBodyVisibleLine;
 
@@ -496,52 +496,52 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                      lastVisibleColumnInfo.ClippedSize >= lastVisibleColumnInfo.Size / 2)
                 {
                     Container.HorizontalOffset += lastVisibleColumnInfo.ClippedCornerExtent;
-                    if (columnVisibleLineInfo.ScrollOffset <= columnVisibleLineInfo.Size / 2)
+                    if (rowVisibleLineInfo.ScrollOffset <= rowVisibleLineInfo.Size / 2)
                     {
-                        Container.VerticalOffset -= columnVisibleLineInfo.ScrollOffset;
+                        Container.VerticalOffset -= rowVisibleLineInfo.ScrollOffset;
                     }
-                    else if (columnVisibleLineInfo.ScrollOffset > columnVisibleLineInfo.Size / 2)
+                    else if (rowVisibleLineInfo.ScrollOffset > rowVisibleLineInfo.Size / 2)
                     {
-                        Container.VerticalOffset += columnVisibleLineInfo.ClippedSize;
+                        Container.VerticalOffset += rowVisibleLineInfo.ClippedSize;
                     }
                 }
                 else if (lastVisibleRowInfo.LineIndex == Container.ScrollRows.FirstFooterLineIndex - 1 &&
                              lastVisibleRowInfo.ClippedSize >= lastVisibleRowInfo.Size / 2)
                 {
                     Container.VerticalOffset += lastVisibleRowInfo.ClippedCornerExtent;
-                    if (rowVisibleLineInfo.ScrollOffset <= rowVisibleLineInfo.Size / 2)
+                    if (columnVisibleLineInfo.ScrollOffset <= columnVisibleLineInfo.Size / 2)
                     {
-                        Container.HorizontalOffset -= rowVisibleLineInfo.ScrollOffset;
+                        Container.HorizontalOffset -= columnVisibleLineInfo.ScrollOffset;
                     }
-                    else if (rowVisibleLineInfo.ScrollOffset > rowVisibleLineInfo.Size / 2)
+                    else if (columnVisibleLineInfo.ScrollOffset > columnVisibleLineInfo.Size / 2)
                     {
-                        Container.HorizontalOffset += rowVisibleLineInfo.ClippedSize;
+                        Container.HorizontalOffset += columnVisibleLineInfo.ClippedSize;
                     }
                 }
             }
-            else if (columnVisibleLineInfo.ScrollOffset >= columnVisibleLineInfo.Size / 2 &&
-                    rowVisibleLineInfo.ScrollOffset >= rowVisibleLineInfo.Size / 2)
+            else if (rowVisibleLineInfo.ScrollOffset >= rowVisibleLineInfo.Size / 2 &&
+                    columnVisibleLineInfo.ScrollOffset >= columnVisibleLineInfo.Size / 2)
             {
-                Container.HorizontalOffset += rowVisibleLineInfo.ClippedSize;
-                Container.VerticalOffset += columnVisibleLineInfo.ClippedSize;
+                Container.HorizontalOffset += columnVisibleLineInfo.ClippedSize;
+                Container.VerticalOffset += rowVisibleLineInfo.ClippedSize;
             }
-            else if (columnVisibleLineInfo.ScrollOffset <= columnVisibleLineInfo.Size / 2 &&
-                     rowVisibleLineInfo.ScrollOffset >= rowVisibleLineInfo.Size / 2)
+            else if (rowVisibleLineInfo.ScrollOffset <= rowVisibleLineInfo.Size / 2 &&
+                     columnVisibleLineInfo.ScrollOffset >= columnVisibleLineInfo.Size / 2)
             {
-                Container.HorizontalOffset += rowVisibleLineInfo.ClippedSize;
-                Container.VerticalOffset -= columnVisibleLineInfo.ScrollOffset;
+                Container.HorizontalOffset += columnVisibleLineInfo.ClippedSize;
+                Container.VerticalOffset -= rowVisibleLineInfo.ScrollOffset;
             }
-            else if (columnVisibleLineInfo.ScrollOffset >= columnVisibleLineInfo.Size / 2 &&
-                     rowVisibleLineInfo.ScrollOffset <= rowVisibleLineInfo.Size / 2)
+            else if (rowVisibleLineInfo.ScrollOffset >= rowVisibleLineInfo.Size / 2 &&
+                     columnVisibleLineInfo.ScrollOffset <= columnVisibleLineInfo.Size / 2)
             {
-                Container.HorizontalOffset -= rowVisibleLineInfo.ScrollOffset;
-                Container.VerticalOffset += columnVisibleLineInfo.ClippedSize;
+                Container.HorizontalOffset -= columnVisibleLineInfo.ScrollOffset;
+                Container.VerticalOffset += rowVisibleLineInfo.ClippedSize;
             }
-            else if (columnVisibleLineInfo.ScrollOffset <= columnVisibleLineInfo.Size / 2 &&
-                    rowVisibleLineInfo.ScrollOffset <= rowVisibleLineInfo.Size / 2)
+            else if (rowVisibleLineInfo.ScrollOffset <= rowVisibleLineInfo.Size / 2 &&
+                    columnVisibleLineInfo.ScrollOffset <= columnVisibleLineInfo.Size / 2)
             {
-                Container.HorizontalOffset -= rowVisibleLineInfo.ScrollOffset;
-                Container.VerticalOffset -= columnVisibleLineInfo.ScrollOffset;
+                Container.HorizontalOffset -= columnVisibleLineInfo.ScrollOffset;
+                Container.VerticalOffset -= rowVisibleLineInfo.ScrollOffset;
             }
 
             ScrollView.ScrollToVerticalOffset(Container.VerticalOffset);

@@ -66,7 +66,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             SfDataGrid dataGrid = Element.DataColumn.Renderer.DataGrid;
             float gridBorderWidth = Element.DataColumn.DataRow.DataGrid.GridStyle.GetBorderWidth();
 
-            GridColumn lastColumn = null;
+            GridColumn firstVisibleColumn = null;
             switch (dataGrid.GridStyle.GetGridLinesVisibility())
             {
                 case GridLinesVisibility.Both:
@@ -78,7 +78,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                         RendererHelper.DrawBorder(this.border, 0, 0, 0, gridBorderWidth, dataGrid.FlowDirection);
                     break;
                 case GridLinesVisibility.Vertical:
-                    lastColumn = this.Element.DataColumn.DataRow.DataGrid.Columns.Where(x => !x.IsHidden).FirstOrDefault();
+                    firstVisibleColumn = this.Element.DataColumn.DataRow.DataGrid.Columns.Where(x => !x.IsHidden).FirstOrDefault();
 
                     if (rowData != null)
                     {
@@ -87,7 +87,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                             if (this.Element.DataColumn.RowIndex == GridIndexResolver.GetHeaderIndex(this.Element.DataColumn.Renderer.DataGrid) + 1)
                             {
                                 if (!this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader && this.Element.DataColumn.Renderer.DataGrid.GroupColumnDescriptions.Count <= 1
-                                    && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == lastColumn))
+                                    && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == firstVisibleColumn))
                                 {
                                     RendererHelper.DrawBorder(this.border, gridBorderWidth, gridBorderWidth, gridBorderWidth, gridBorderWidth, dataGrid.FlowDirection);
                                 }
@@ -106,7 +106,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                             else
                             {
                                 if (!this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader && this.Element.DataColumn.Renderer.DataGrid.GroupColumnDescriptions.Count <= 1
-                                    && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == lastColumn))
+                                    && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == firstVisibleColumn))
                                 {
                                     RendererHelper.DrawBorder(this.border, gridBorderWidth, 0, gridBorderWidth, gridBorderWidth, dataGrid.FlowDirection);
                                 }
@@ -127,7 +127,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                             || this.Element.DataColumn.RowIndex == this.Element.DataColumn.Renderer.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex)
                         {
                             if (!this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader && this.Element.DataColumn.Renderer.DataGrid.GroupColumnDescriptions.Count <= 1
-                                && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == lastColumn))
+                                && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == firstVisibleColumn))
                             {
                                 if (Element.DataColumn.GridColumn.DataGrid.GridStyle.GetSummaryVerticalLineVisibility())
                                 {
@@ -164,7 +164,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                         else
                         {
                             if (!this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader && this.Element.DataColumn.Renderer.DataGrid.GroupColumnDescriptions.Count <= 1
-                                && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == lastColumn))
+                                && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == firstVisibleColumn))
                             {
                                 if (Element.DataColumn.GridColumn.DataGrid.GridStyle.GetSummaryVerticalLineVisibility())
                                 {
@@ -199,19 +199,19 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                                 RendererHelper.DrawBorder(this.border, 0, 0, 0, gridBorderWidth, dataGrid.FlowDirection);
 
                         }
-                        lastColumn = null;
+                        firstVisibleColumn = null;
 
                     }
 
                     break;
                 case GridLinesVisibility.Horizontal:
-                    lastColumn = this.Element.DataColumn.DataRow.DataGrid.Columns.Where(x => !x.IsHidden).FirstOrDefault();
+                    firstVisibleColumn = this.Element.DataColumn.DataRow.DataGrid.Columns.Where(x => !x.IsHidden).FirstOrDefault();
                     if (rowData != null)
                     {
                         if (rowData.SummaryDetails == null || rowData.SummaryDetails.SummaryRow.ShowSummaryInRow)
                         {
                             if (!this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader && this.Element.DataColumn.Renderer.DataGrid.GroupColumnDescriptions.Count <= 1
-                                && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == lastColumn))
+                                && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == firstVisibleColumn))
                             {
                                 RendererHelper.DrawBorder(this.border, gridBorderWidth, 0, gridBorderWidth, 0, dataGrid.FlowDirection);
                             }
@@ -230,7 +230,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                         else
                         {
                             if (!this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader
-                                && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == lastColumn))
+                                && (Element.DataColumn.ColumnIndex == 0 || Element.DataColumn.GridColumn == firstVisibleColumn))
                             {
                                 if (Element.DataColumn.GridColumn.DataGrid.GridStyle.GetSummaryVerticalLineVisibility())
                                 {
@@ -263,7 +263,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                             }
 
                         }
-                        lastColumn = null;
+                        firstVisibleColumn = null;
                     }
                     break;
                 case GridLinesVisibility.None:

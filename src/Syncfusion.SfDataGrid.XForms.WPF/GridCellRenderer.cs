@@ -56,7 +56,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            var frozenIndicatorwidth = this.Element.DataColumn.DataRow.DataGrid.GridStyle.GetBorderWidth();
+            var borderWidth = this.Element.DataColumn.DataRow.DataGrid.GridStyle.GetBorderWidth();
 
             if (this.Element.DataColumn.GridColumn.CellType == "Template")
 {
@@ -149,14 +149,14 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                                 if (this.Element.DataColumn.RowIndex == GridIndexResolver.GetHeaderIndex(this.Element.DataColumn.DataRow.DataGrid) + 1)
                                 {
                                     //#EJ2-28699-Top border missing-start
-                                    RendererHelper.DrawBorder(border, 0, frozenIndicatorwidth, 0, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                    RendererHelper.DrawBorder(border, 0, borderWidth, 0, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                     //#EJ2-28699-Top border missing-End
 
                                 }
                                 //#EJ2-34415-Add row header support for Table summary rows & TableSummary Border drawing issue-start
                                 else if (GridIndexResolver.GetUnboundRowsCount(this.Element.DataColumn.DataRow.DataGrid, UnboundRowsPosition.Bottom, true) > 0 && this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex)
                                 {
-                                    RendererHelper.DrawBorder(border, 0, frozenIndicatorwidth, 0, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                    RendererHelper.DrawBorder(border, 0, borderWidth, 0, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                 }
                                 else if (this.Element.DataColumn.DataRow.DataGrid.VisualContainer.FooterRowsCount > 0 && this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex - 1)
                                 {
@@ -166,7 +166,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                                 //#EJ2-34415-End
                                 else
                                 {
-                                    RendererHelper.DrawBorder(border, 0, 0, 0, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                    RendererHelper.DrawBorder(border, 0, 0, 0, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                 }
 
                                 break;
@@ -177,25 +177,25 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                                     //#EJ2-31669-Cell level border color-start
                                     if (this.Element.DataColumn.ColumnIndex == 0 || this.Element.DataColumn.GridColumn == firstVisibleColumn)
                                     {
-                                        RendererHelper.DrawBorder(border, frozenIndicatorwidth, 0, frozenIndicatorwidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                        RendererHelper.DrawBorder(border, borderWidth, 0, borderWidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                     }
 
                                     //#EJ2-31669-Cell level border color-End
                                     else if (RendererHelper.CanDrawLeftBorder(this.Element))
-                                        RendererHelper.DrawBorder(border, frozenIndicatorwidth, 0, frozenIndicatorwidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                        RendererHelper.DrawBorder(border, borderWidth, 0, borderWidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                     else
-                                        RendererHelper.DrawBorder(border, 0, 0, frozenIndicatorwidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                        RendererHelper.DrawBorder(border, 0, 0, borderWidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                 }
                                 else
                                 {
                                     if (this.Element.DataColumn.ColumnIndex == 0 && this.Element.DataColumn.DataRow.DataGrid.ShowRowHeader)
-                                        RendererHelper.DrawBorder(border, frozenIndicatorwidth, 0, frozenIndicatorwidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                        RendererHelper.DrawBorder(border, borderWidth, 0, borderWidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                     else if (RendererHelper.CanDrawLeftBorder(this.Element))
                                     {
-                                        RendererHelper.DrawBorder(border, frozenIndicatorwidth, 0, frozenIndicatorwidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                        RendererHelper.DrawBorder(border, borderWidth, 0, borderWidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                     }
                                     else
-                                        RendererHelper.DrawBorder(border, 0, 0, frozenIndicatorwidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                        RendererHelper.DrawBorder(border, 0, 0, borderWidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                 }
 
                                 firstVisibleColumn = null;
@@ -206,27 +206,27 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                                 {
                                     //#EJ2-31669-Cell level border color-start
                                     if (this.Element.DataColumn.ColumnIndex == 0 || this.Element.DataColumn.GridColumn == firstVisibleColumn)
-                                        RendererHelper.DrawBorder(border, frozenIndicatorwidth, frozenIndicatorwidth, frozenIndicatorwidth, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                        RendererHelper.DrawBorder(border, borderWidth, borderWidth, borderWidth, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                     else //#EJ2-31669-Cell level border color-End
-                                        RendererHelper.DrawBorder(border, 0, frozenIndicatorwidth, frozenIndicatorwidth, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                        RendererHelper.DrawBorder(border, 0, borderWidth, borderWidth, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                 }
                                 else if (this.Element.DataColumn.RowIndex == (GridIndexResolver.GetHeaderIndex(this.Element.DataColumn.DataRow.DataGrid) + 1))
                                 {
-                                    RendererHelper.DrawBorder(border, 0, frozenIndicatorwidth, frozenIndicatorwidth, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                    RendererHelper.DrawBorder(border, 0, borderWidth, borderWidth, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                 }
                                 else if (this.Element.DataColumn.ColumnIndex == 0 && this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FooterLineCount > 0 &&
                                    this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex - 1)
                                 {
-                                    RendererHelper.DrawBorder(border, frozenIndicatorwidth, 0, frozenIndicatorwidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                    RendererHelper.DrawBorder(border, borderWidth, 0, borderWidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                 }
                                 //#EJ2-34415-Appeared the unwanted border in the Table summary rows-Start
                                 else if (!this.Element.DataColumn.DataRow.DataGrid.ShowRowHeader && this.Element.DataColumn.GridColumn == firstVisibleColumn && GridIndexResolver.GetUnboundRowsCount(this.Element.DataColumn.DataRow.DataGrid, UnboundRowsPosition.Bottom, true) > 0 && this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex)
                                 {
-                                    RendererHelper.DrawBorder(border, frozenIndicatorwidth, frozenIndicatorwidth, frozenIndicatorwidth, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                    RendererHelper.DrawBorder(border, borderWidth, borderWidth, borderWidth, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                 }
                                 else if (GridIndexResolver.GetUnboundRowsCount(this.Element.DataColumn.DataRow.DataGrid, UnboundRowsPosition.Bottom, true) > 0 && this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex)
                                 {
-                                    RendererHelper.DrawBorder(border, 0, frozenIndicatorwidth, frozenIndicatorwidth, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                    RendererHelper.DrawBorder(border, 0, borderWidth, borderWidth, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                 }
                                 //#EJ2-34415-Appeared the unwanted border in the Table summary rows-End
                                 else
@@ -239,33 +239,33 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                                             if (this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FooterLineCount > 0 &&
                                     this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex - 1)
                                             {
-                                                RendererHelper.DrawBorder(border, frozenIndicatorwidth, 0, frozenIndicatorwidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                                RendererHelper.DrawBorder(border, borderWidth, 0, borderWidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                             }
                                             else
-                                                RendererHelper.DrawBorder(border, frozenIndicatorwidth, 0, frozenIndicatorwidth, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                                RendererHelper.DrawBorder(border, borderWidth, 0, borderWidth, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                         }
                                         //#EJ2-31669-Cell level border color-End
                                         else if (RendererHelper.CanDrawLeftBorder(this.Element))
-                                            RendererHelper.DrawBorder(border, frozenIndicatorwidth, 0, frozenIndicatorwidth, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                            RendererHelper.DrawBorder(border, borderWidth, 0, borderWidth, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                         else if (this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FooterLineCount > 0 && this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex - 1)
-                                            RendererHelper.DrawBorder(border, 0, 0, frozenIndicatorwidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                            RendererHelper.DrawBorder(border, 0, 0, borderWidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                         else
-                                            RendererHelper.DrawBorder(border, 0, 0, frozenIndicatorwidth, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                            RendererHelper.DrawBorder(border, 0, 0, borderWidth, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                     }
                                     else
                                     {
                                         if (RendererHelper.CanDrawLeftBorder(this.Element))
                                         {
-                                            RendererHelper.DrawBorder(border, frozenIndicatorwidth, 0, frozenIndicatorwidth, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                            RendererHelper.DrawBorder(border, borderWidth, 0, borderWidth, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                         }
                                         else if (this.Element.DataColumn.ColumnIndex == 0 && this.Element.DataColumn.DataRow.DataGrid.ShowRowHeader)
-                                            RendererHelper.DrawBorder(border, frozenIndicatorwidth, 0, frozenIndicatorwidth, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                            RendererHelper.DrawBorder(border, borderWidth, 0, borderWidth, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                         else if (this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FooterLineCount > 0 && this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex - 1)
                                         {
-                                            RendererHelper.DrawBorder(border, 0, 0, frozenIndicatorwidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                            RendererHelper.DrawBorder(border, 0, 0, borderWidth, 0, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                         }
                                         else
-                                            RendererHelper.DrawBorder(border, 0, 0, frozenIndicatorwidth, frozenIndicatorwidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
+                                            RendererHelper.DrawBorder(border, 0, 0, borderWidth, borderWidth, this.Element.DataColumn.DataRow.DataGrid.FlowDirection);
                                     }
                                 }
                                 firstVisibleColumn = null;

@@ -220,7 +220,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
 
                 double borderThickness = this.Element.DataColumn.Renderer.DataGrid.GridStyle.GetHeaderBorderWidth();
 
-                GridColumn firstVibibleColumn = null;
+                GridColumn firstVisibleColumn = null;
                 bool canDrawIndicator = SfDataGridHelpers.CanDrawFrozenIndicator(this.Element.DataColumn);
 
                 if (Element.DataColumn.DataRow != null
@@ -245,11 +245,11 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                                 RendererHelper.DrawBorder(this.border, 0, 0, 0, borderThickness, Element.DataColumn.Renderer.DataGrid.FlowDirection);
                             break;
                         case GridLinesVisibility.Vertical:
-                            firstVibibleColumn = this.Element.DataColumn.DataRow?.DataGrid.Columns.FirstOrDefault(x => !x.IsHidden);
+                            firstVisibleColumn = this.Element.DataColumn.DataRow?.DataGrid.Columns.FirstOrDefault(x => !x.IsHidden);
                             if (!this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader
                                 && this.Element.DataColumn.Renderer.DataGrid.GroupColumnDescriptions.Count <= 1
                                 && (this.NativeHeaderCell.DataColumn.ColumnIndex == 0
-                                || this.Element.DataColumn.GridColumn == firstVibibleColumn))
+                                || this.Element.DataColumn.GridColumn == firstVisibleColumn))
                                 RendererHelper.DrawBorder(this.border, borderThickness, 0, borderThickness, 0, Element.DataColumn.Renderer.DataGrid.FlowDirection);
 
                             else if (this.NativeHeaderCell.DataColumn.ColumnIndex == 0 && this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader)
@@ -265,11 +265,11 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
 
                             break;
                         case GridLinesVisibility.Default:
-                            firstVibibleColumn = this.Element.DataColumn.DataRow?.DataGrid.Columns.FirstOrDefault(x => !x.IsHidden);
+                            firstVisibleColumn = this.Element.DataColumn.DataRow?.DataGrid.Columns.FirstOrDefault(x => !x.IsHidden);
                             if (!this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader
                                 && this.NativeHeaderCell.DataColumn.Renderer.DataGrid.GroupColumnDescriptions.Count <= 1
                                 && (this.NativeHeaderCell.DataColumn.ColumnIndex == 0
-                                || this.Element.DataColumn.GridColumn == firstVibibleColumn))
+                                || this.Element.DataColumn.GridColumn == firstVisibleColumn))
                             {
                                 if (NativeHeaderCell.RowIndex == 0 || NativeHeaderCell.DataColumn.RowIndex == NativeHeaderCell.DataColumn.RowSpan)
                                     RendererHelper.DrawBorder(this.border, borderThickness, borderThickness, borderThickness, borderThickness, Element.DataColumn.Renderer.DataGrid.FlowDirection);
@@ -284,7 +284,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                             {
                                 if (RendererHelper.CanDrawHeaderCellLeftBorder(this.Element))
                                 {
-                                    if (NativeHeaderCell.RowIndex == 0 || this.NativeHeaderCell.DataColumn.GridColumn == firstVibibleColumn)
+                                    if (NativeHeaderCell.RowIndex == 0 || this.NativeHeaderCell.DataColumn.GridColumn == firstVisibleColumn)
                                         RendererHelper.DrawBorder(this.border, borderThickness, borderThickness, borderThickness, borderThickness, Element.DataColumn.Renderer.DataGrid.FlowDirection);
                                     else
                                         RendererHelper.DrawBorder(this.border, borderThickness, 0, borderThickness, borderThickness, Element.DataColumn.Renderer.DataGrid.FlowDirection);

@@ -398,19 +398,19 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             // Last row in a group has been identified and based upon it, bottom border has been rendered.
             //// Bottom-100686, applying the border left for indent cell
             //// Bottom-128399, worked the bottom border alignment for group summary row based on the row level
-            Group isGroupRow = rowElement as Group;
-            int level = isGroupRow != null ? isGroupRow.Level : 0;
+            Group groupRow = rowElement as Group;
+            int level = groupRow != null ? groupRow.Level : 0;
             if (rowElement != null && rowElement.GetType() == typeof(Group) && column.ColumnIndex >= (level - 1) + System.Convert.ToInt32(dataRow.DataGrid.ShowRowHeader))
             {
                 summaryrecord = null;
                 rowElement = null;
-                isGroupRow = null;
+                groupRow = null;
                 return true;
             }
 
             summaryrecord = null;
             rowElement = null;
-            isGroupRow = null;
+            groupRow = null;
             return false;
         }
 
@@ -444,22 +444,22 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             var rowElement = dataRow.DataGrid.View.TopLevelGroup.DisplayElements[index + 1];
             
             // Bottom-100686, applying the border left for indent cell
-            Group isGroupRow = rowElement as Group;
-            int level = isGroupRow != null ? isGroupRow.Level : 0;
+            Group groupRow = rowElement as Group;
+            int level = groupRow != null ? groupRow.Level : 0;
             data = null;
             if (nextRecordIndex == (parentList.Count - 1) && rowElement != null && !(rowElement.GetType() == typeof(SummaryRecordEntry)) && column.ColumnIndex >= level - 1 + System.Convert.ToInt32(dataRow.DataGrid.ShowRowHeader))
             {
                 record = null;
                 parentList = null;
                 rowElement = null;
-                isGroupRow = null;
+                groupRow = null;
                 return true;
             }
 
             record = null;
             parentList = null;
             rowElement = null;
-            isGroupRow = null;
+            groupRow = null;
             return false;
         }
 

@@ -61,7 +61,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            var headerWidth = this.Element.DataColumn.Renderer.DataGrid.GridStyle.GetHeaderBorderWidth();
+            var headerBorderWidth = this.Element.DataColumn.Renderer.DataGrid.GridStyle.GetHeaderBorderWidth();
             border.Background = new System.Windows.Media.SolidColorBrush(DataGrid.GridStyle.GetHeaderBackgroundColor().ToMediaColor());
             border.BorderBrush = new System.Windows.Media.SolidColorBrush(RendererHelper.GetWindowsColor(DataGrid.GridStyle.GetHeaderBorderColor()));
 
@@ -71,27 +71,27 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                     if (this.Element.DataColumn.RowIndex <= 0
                         || (this.Element.DataColumn.RowIndex == GridIndexResolver.GetHeaderIndex(this.Element.DataColumn.Renderer.DataGrid) + 1)
                         || this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex)
-                        RendererHelper.DrawBorder(border, 0, headerWidth, 0, headerWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
+                        RendererHelper.DrawBorder(border, 0, headerBorderWidth, 0, headerBorderWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
                     else if (this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex - 1)
                         RendererHelper.DrawBorder(border, 0, 0, 0, 0, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
                     else
-                        RendererHelper.DrawBorder(border, 0, 0, 0, headerWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
+                        RendererHelper.DrawBorder(border, 0, 0, 0, headerBorderWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
                     break;
                 case GridLinesVisibility.None:
                     if (this.Element.DataColumn.RowIndex <= 0)
-                        RendererHelper.DrawBorder(border, headerWidth, headerWidth, headerWidth, headerWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
+                        RendererHelper.DrawBorder(border, headerBorderWidth, headerBorderWidth, headerBorderWidth, headerBorderWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
                     else if (this.Element.DataColumn.RowIndex == GridIndexResolver.GetHeaderIndex(this.Element.DataColumn.Renderer.DataGrid) + 1)
-                        RendererHelper.DrawBorder(border, headerWidth, 0, headerWidth, headerWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
+                        RendererHelper.DrawBorder(border, headerBorderWidth, 0, headerBorderWidth, headerBorderWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
                     else if (this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex)
-                        RendererHelper.DrawBorder(border, headerWidth, headerWidth, headerWidth, headerWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
+                        RendererHelper.DrawBorder(border, headerBorderWidth, headerBorderWidth, headerBorderWidth, headerBorderWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
                     else if (this.Element.DataColumn.RowIndex == this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FirstFooterLineIndex - 1 &&
                         this.Element.DataColumn.DataRow.DataGrid.VisualContainer.ScrollRows.FooterLineCount > 0)
-                        RendererHelper.DrawBorder(border, headerWidth, 0, headerWidth, 0, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
+                        RendererHelper.DrawBorder(border, headerBorderWidth, 0, headerBorderWidth, 0, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
                     else
-                        RendererHelper.DrawBorder(border, headerWidth, 0, headerWidth, headerWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
+                        RendererHelper.DrawBorder(border, headerBorderWidth, 0, headerBorderWidth, headerBorderWidth, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
                     break;
                 case GridLinesVisibility.Vertical:
-                    RendererHelper.DrawBorder(border, headerWidth, 0, headerWidth, 0, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
+                    RendererHelper.DrawBorder(border, headerBorderWidth, 0, headerBorderWidth, 0, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);
                     break;
                 case GridLinesVisibility.Both:
                     RendererHelper.DrawBorder(border, 0, 0, 0, 0, this.Element.DataColumn.Renderer.DataGrid.FlowDirection);

@@ -66,7 +66,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                     this.border.BorderBrush = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Black);
 
                 var record = this.Element.DataColumn.RowData as SummaryRecordEntry;
-                GridColumn disp = null;
+                GridColumn firstVisibleColumn = null;
                 switch (dataGrid.GridStyle.GetGridLinesVisibility())
                 {
                     case GridLinesVisibility.Horizontal:
@@ -78,7 +78,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                             RendererHelper.DrawBorder(border, 0, 0, 0, borderWidth, dataGrid.FlowDirection);
                         break;
                     case GridLinesVisibility.None:
-                        disp = this.Element.DataColumn.DataRow.DataGrid.Columns.FirstOrDefault(x => !x.IsHidden);
+                        firstVisibleColumn = this.Element.DataColumn.DataRow.DataGrid.Columns.FirstOrDefault(x => !x.IsHidden);
                         if (record.SummaryRow.ShowSummaryInRow)
                         {
                             if (this.Element.DataColumn.RowIndex == GridIndexResolver.GetHeaderIndex(dataGrid) + 1)
@@ -133,7 +133,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                             {
                                 if (this.Element.DataColumn.Renderer.DataGrid.GroupColumnDescriptions.Count <= 1
                                     && !this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader
-                                    && (this.Element.DataColumn.ColumnIndex == 0 || this.Element.DataColumn.GridColumn == disp))
+                                    && (this.Element.DataColumn.ColumnIndex == 0 || this.Element.DataColumn.GridColumn == firstVisibleColumn))
                                 {
                                     if (this.Element.DataColumn.GridColumn.DataGrid.GridStyle.GetSummaryVerticalLineVisibility())
                                         RendererHelper.DrawBorder(border, borderWidth, borderWidth, borderWidth, borderWidth, dataGrid.FlowDirection);
@@ -155,7 +155,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                             {
                                 if (this.Element.DataColumn.Renderer.DataGrid.GroupColumnDescriptions.Count <= 1
                                     && !this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader
-                                    && (this.Element.DataColumn.ColumnIndex == 0 || this.Element.DataColumn.GridColumn == disp))
+                                    && (this.Element.DataColumn.ColumnIndex == 0 || this.Element.DataColumn.GridColumn == firstVisibleColumn))
                                 {
                                     if (this.Element.DataColumn.GridColumn.DataGrid.GridStyle.GetSummaryVerticalLineVisibility())
                                         RendererHelper.DrawBorder(border, borderWidth, borderWidth, borderWidth, borderWidth, dataGrid.FlowDirection);
@@ -190,7 +190,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
 
                                     if (this.Element.DataColumn.Renderer.DataGrid.GroupColumnDescriptions.Count <= 1
                                         && !this.Element.DataColumn.Renderer.DataGrid.ShowRowHeader
-                                        && (this.Element.DataColumn.ColumnIndex == 0 || this.Element.DataColumn.GridColumn == disp))
+                                        && (this.Element.DataColumn.ColumnIndex == 0 || this.Element.DataColumn.GridColumn == firstVisibleColumn))
                                     {
                                         if (this.Element.DataColumn.GridColumn.DataGrid.GridStyle.GetSummaryVerticalLineVisibility())
                                             RendererHelper.DrawBorder(border, borderWidth, 0, borderWidth, borderWidth, dataGrid.FlowDirection);
@@ -203,7 +203,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                                             RendererHelper.DrawBorder(border, 0, 0, borderWidth, borderWidth, dataGrid.FlowDirection);
                                         else
                                             if (this.Element.DataColumn.GridColumn.DataGrid.GridStyle.GetSummaryVerticalLineVisibility())
-                                                if (this.Element.DataColumn.GridColumn == disp)
+                                                if (this.Element.DataColumn.GridColumn == firstVisibleColumn)
                                                 {
                                                     RendererHelper.DrawBorder(border, 0, 0, borderWidth, borderWidth, dataGrid.FlowDirection);
                                                 }
@@ -215,7 +215,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                                 }
                             }
                         }
-                        disp = null;
+                        firstVisibleColumn = null;
                         break;
                     case GridLinesVisibility.Vertical:
                         if (record.SummaryRow.ShowSummaryInRow)

@@ -5,7 +5,6 @@ using WPFControl = System.Windows.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using formControl = Syncfusion.SfDataGrid.XForms;
 using Syncfusion.SfDataGrid.XForms.DataPager;
 using WPFSize = System.Windows.Size;
 using Xamarin.Forms.Platform.WPF;
@@ -97,17 +96,12 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         {
             if (grid != null && view != null)
             {
-                var element = view;
+                var renderer = CreateRenderer(view, grid.Parent);
 
-                var valid = grid.Parent;
+                size = view.Measure(double.PositiveInfinity, double.PositiveInfinity);
 
-                var expression = Convert(element, valid);
+                renderer.Dispose();
 
-                size = element.Measure(double.PositiveInfinity, double.PositiveInfinity);
-
-                expression.Dispose();
-
-                element = null;
                 return size.Request.Width;
             }
             return 0;
@@ -123,15 +117,9 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         {
             if (grid != null && view != null)
             {
-                var element = view;
+                CreateRenderer(view, grid.Parent);
 
-                var valid = grid.Parent;
-
-                var expression = Convert(element, valid);
-
-                size = element.Measure(double.PositiveInfinity, double.PositiveInfinity);
-
-                element = null;
+                size = view.Measure(double.PositiveInfinity, double.PositiveInfinity);
 
                 return size.Request.Width;
             }
@@ -174,20 +162,15 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         /// <returns>Height for the custom view</returns>
         public double CalculateHeight(SfDataGrid grid, GridColumn column, XForms.View view)
         {
-            var element = view;
-
             if (grid != null && view != null)
             {
-                var valid = grid.Parent;
-
-                var expression = Convert(element, valid);
+                CreateRenderer(view, grid.Parent);
 
                 if (column == null)
-                    size = element.Measure(grid.RowHeaderWidth, double.PositiveInfinity);
+                    size = view.Measure(grid.RowHeaderWidth, double.PositiveInfinity);
                 else
-                    size = element.Measure(column.ActualWidth, double.PositiveInfinity);
+                    size = view.Measure(column.ActualWidth, double.PositiveInfinity);
 
-                element = null;
                 return size.Request.Height;
             }
             return 0;
@@ -229,20 +212,15 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         /// <returns>Height for the custom view</returns>
         public double CalculateStackedHeaderHeight(SfDataGrid grid, StackedColumn column, double stackedColumnWidth, XForms.View view)
         {
-            var element = view;
-
             if (grid != null && view != null)
             {
-                var valid = grid.Parent;
-
-                var expression = Convert(element, valid);
+                CreateRenderer(view, grid.Parent);
 
                 if (column == null)
-                    size = element.Measure(grid.RowHeaderWidth, double.PositiveInfinity);
+                    size = view.Measure(grid.RowHeaderWidth, double.PositiveInfinity);
                 else
-                    size = element.Measure(stackedColumnWidth, double.PositiveInfinity);
+                    size = view.Measure(stackedColumnWidth, double.PositiveInfinity);
 
-                element = null;
                 return size.Request.Height;
             }
             return 0;
@@ -261,11 +239,11 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         /// Creates the native renderer for the view and attaches the view to the platform of the given element.
         /// </summary>
         /// <param name="view">The <see cref="XForms.View"/>.</param>
-        /// <param name="valid">The element whose platform is used.</param>
+        /// <param name="parent">The element whose platform is used.</param>
         /// <returns><see cref="IVisualElementRenderer"/></returns>
-        private static IVisualElementRenderer Convert(XForms.View view, XForms.Element valid)
+        private static IVisualElementRenderer CreateRenderer(XForms.View view, XForms.Element parent)
         {
-            IVisualElementRenderer expression = Platform.CreateRenderer(view);
+            IVisualElementRenderer renderer = Platform.CreateRenderer(view);
 
             foreach (PropertyInfo property in typeof(XForms.VisualElement).GetRuntimeProperties())
             {
@@ -279,12 +257,12 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             {
                 if (property.Name == "Platform")
                 {
-                    object platformValue = property.GetValue(valid);
+                    object platformValue = property.GetValue(parent);
                     property.SetValue(view, platformValue);
                 }
             }
 
-            return expression;
+            return renderer;
         }
         #endregion
 

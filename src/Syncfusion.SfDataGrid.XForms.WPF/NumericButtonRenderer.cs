@@ -122,13 +122,13 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                     {
                         circle.Height = this.Control.Height;
                         circle.Width = this.Control.Width;
-                        SetImageAlignment();
+                        SetLabelAlignment();
                     }
                     else
                     {
                         rectangle.Height = this.Control.Height;
                         rectangle.Width = this.Control.Width;
-                        SetImageAlignment();
+                        SetLabelAlignment();
                     }
                 };
                 
@@ -154,12 +154,12 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                 }
 
                 if (NumericButton.NavigationButtons != NavigationButtons.Page)
-                    this.GetControlColor(NumericButton.DataPager.AppearanceManager
+                    this.SetControlColor(NumericButton.DataPager.AppearanceManager
                                      .GetNavigationButtonBackgroundColor(NumericButton.DataPager.ButtonShape));
                 else if (NumericButton.IsCurrentPage)
-                    this.GetControlColor(NumericButton.DataPager.AppearanceManager.GetNumericButtonSelectionBackgroundColor());
+                    this.SetControlColor(NumericButton.DataPager.AppearanceManager.GetNumericButtonSelectionBackgroundColor());
                 else
-                    this.GetControlColor(NumericButton.DataPager.AppearanceManager
+                    this.SetControlColor(NumericButton.DataPager.AppearanceManager
                                      .GetNumericButtonBackgroundColor(NumericButton.DataPager.ButtonShape));
 
                 if (NumericButton.DataPager.ButtonShape == ButtonShape.Circle)
@@ -224,13 +224,13 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         /// <summary>
         /// Set the label alignment for shape.
         /// </summary>
-        private void SetImageAlignment()
+        private void SetLabelAlignment()
         {
-            var imageElement = this.Control.Children[0] as TextBlock;
-            if (imageElement != null)
+            var label = this.Control.Children[0] as TextBlock;
+            if (label != null)
             {
-                imageElement.VerticalAlignment = VerticalAlignment.Center;
-                imageElement.HorizontalAlignment = HorizontalAlignment.Center;
+                label.VerticalAlignment = VerticalAlignment.Center;
+                label.HorizontalAlignment = HorizontalAlignment.Center;
             }
         }
 
@@ -369,7 +369,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                 if (NumericButton.IsCurrentPage)
                 {
                     {
-                        this.GetControlColor(NumericButton.DataPager.AppearanceManager.GetNumericButtonSelectionBackgroundColor());
+                        this.SetControlColor(NumericButton.DataPager.AppearanceManager.GetNumericButtonSelectionBackgroundColor());
                         (((ContentView)NumericButton).Content as SfPagerLabel).TextColor = NumericButton.DataPager.AppearanceManager.GetNumericButtonSelectionForegroundColor();
                     }
                 }
@@ -377,12 +377,12 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                 {
                     if (NumericButton.NavigationButtons != NavigationButtons.Page)
                     {
-                        this.GetControlColor(NumericButton.DataPager.AppearanceManager
+                        this.SetControlColor(NumericButton.DataPager.AppearanceManager
                                      .GetNavigationButtonBackgroundColor(NumericButton.DataPager.ButtonShape));
                     }
                     else
                     {
-                        this.GetControlColor(NumericButton.DataPager.AppearanceManager
+                        this.SetControlColor(NumericButton.DataPager.AppearanceManager
                                      .GetNumericButtonBackgroundColor(NumericButton.DataPager.ButtonShape));
                         (((ContentView)NumericButton).Content as SfPagerLabel).TextColor = NumericButton.DataPager.AppearanceManager.GetNumericButtonForegroundColor();
                     }
@@ -441,7 +441,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         /// Sets the background color from the given color.
         /// </summary>
         /// <param name="color"></param>
-        public void GetControlColor(Xamarin.Forms.Color color)
+        public void SetControlColor(Xamarin.Forms.Color color)
         {
             this.BackGroundColor = Color.FromArgb((byte)(color.A * 255), (byte)(color.R * 255), (byte)(color.G * 255), (byte)(color.B * 255));
         }

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows;
-using SWCNControl = System.Windows;
 using SWCIInputElement = System.Windows.IInputElement;
 using SWCFlowDirection = System.Windows.FlowDirection;
 using System.Windows.Controls;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Controls;
-using UWPLabel = System.Windows.Controls.Label;
 using Xamarin.Forms.Platform.WPF;
 
 [assembly: Xamarin.Forms.ExportRenderer(typeof(Syncfusion.SfDataGrid.XForms.SfLabel), typeof(Syncfusion.SfDataGrid.XForms.WPF.SfLableRenderer))]
