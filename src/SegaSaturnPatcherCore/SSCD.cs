@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
 using System.Text.Json;
 using SegaSaturnPatcher.ISO9660;
 
@@ -72,8 +71,8 @@ namespace SegaSaturnPatcher
                 File.Delete(file);
             var descriptions = info.FileDescriptions ?? info.Reader.FileDescriptions;
             using var archive = ZipFile.Open(file, ZipArchiveMode.Create);
-            foreach (var description in descriptions.Values.Where(d => !d.IsDirectory && !(d.ExtendedAttributes?.IsCDDA ?? false)))
-                Add(archive, EntryName(description.name), info.ReadAllBytes(description.name));
+            foreach (var name in new ISOBuilder(info).FileNames)
+                Add(archive, EntryName(name), info.ReadAllBytes(name));
             Add(archive, "ip.bin", info.IPBin.Data);
             for (int i = 0; i < info.XATracks.Count; i++)
                 Add(archive, TrackEntry(i), info.XATracks[i].ReadAllBytes());

@@ -163,6 +163,19 @@ namespace SegaSaturnPatcher.Tests
             Assert.Contains("Area symbols: JTUBKAEL", again);
             Assert.Contains("Tracks: 2", again);
             Assert.Equal(Lines(Disc.Run(Disc.Cue), "Files"), Lines(again, "Files"));
+
+            // A CD-DA entry that names no track, as in an ISO of the data track alone, is kept with its bytes.
+            var iso = File.ReadAllBytes(Disc.Iso);
+            var name = System.Text.Encoding.ASCII.GetString(iso).IndexOf("SE.PCM;1");
+            iso[name + 13] = 0x41;
+            iso[name + 14] = 0x55;
+            File.WriteAllBytes(Path.Combine(folder, "cdda.iso"), iso);
+            Disc.Run(Path.Combine(folder, "cdda.iso"), "--output", Path.Combine(folder, "cdda"), "--type", "SSCD");
+            Assert.EndsWith($"Written {Path.Combine(folder, "rebuilt.iso")}{Environment.NewLine}Finished.{Environment.NewLine}",
+                Disc.Run(Path.Combine(folder, "cdda.sscd"), "--output", Path.Combine(folder, "rebuilt"), "--type", "ISO"));
+            var rebuilt = Disc.Run(Path.Combine(folder, "rebuilt.iso"));
+            Assert.Contains(@"\SOUND\SE.PCM 0", rebuilt);
+            Assert.Equal(Lines(Disc.Run(Path.Combine(folder, "cdda.iso")), "Files"), Lines(rebuilt, "Files"));
         }
     }
 }

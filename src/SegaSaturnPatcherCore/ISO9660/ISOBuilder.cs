@@ -36,6 +36,8 @@ namespace SegaSaturnPatcher.ISO9660
         /// <summary>Where each track after the first starts on the new disc.</summary>
         public List<uint> TrackStarts { get; } = new List<uint>();
         public uint Sectors { get; private set; }
+        /// <summary>The files whose bytes the data track holds, by disc path: all but the CD-DA entries that point at a track.</summary>
+        public IEnumerable<string> FileNames => files.Select(f => f.Description.name);
 
         public ISOBuilder(SelectedCDInfo info)
         {
