@@ -141,30 +141,36 @@ namespace SegaSaturnPatcher
             var image = outputType == OutputType.CCD ? name + ".img" : multiTrack ? $"{name} (Track 01).bin" : name + ".bin";
             var stream = File.Create(image);
             written.Add(image);
-            using (var data = new MemoryStream())
-            {
-                builder.Write(data);
-                data.Position = 0;
-                var ecc = new ECC();
-                for (var sectors = new byte[512 * 2048]; data.Position < data.Length;)
-                {
-                    var count = data.Read(sectors, 0, sectors.Length) / 2048 * 2352;
-                    stream.Write(ecc.Convert(sectors, 1), 0, count);
-                }
-            }
             var tracks = new List<(string file, string mode, uint start)> { (image, "MODE1/2352", 0) };
-            for (int i = 0; i < info.XATracks.Count; i++)
+            try
             {
-                if (multiTrack)
+                using (var data = new MemoryStream())
                 {
-                    stream.Dispose();
-                    stream = File.Create($"{name} (Track {i + 2:D2}).bin");
-                    written.Add(stream.Name);
+                    builder.Write(data);
+                    data.Position = 0;
+                    var ecc = new ECC();
+                    for (var sectors = new byte[512 * 2048]; data.Position < data.Length;)
+                    {
+                        var count = data.Read(sectors, 0, sectors.Length) / 2048 * 2352;
+                        stream.Write(ecc.Convert(sectors, 1), 0, count);
+                    }
                 }
-                stream.Write(info.XATracks[i].ReadAllBytes());
-                tracks.Add((stream.Name, info.XATracks[i].IsMode2 ? "MODE2/2352" : "AUDIO", builder.TrackStarts[i]));
+                for (int i = 0; i < info.XATracks.Count; i++)
+                {
+                    if (multiTrack)
+                    {
+                        stream.Dispose();
+                        stream = File.Create($"{name} (Track {i + 2:D2}).bin");
+                        written.Add(stream.Name);
+                    }
+                    stream.Write(info.XATracks[i].ReadAllBytes());
+                    tracks.Add((stream.Name, info.XATracks[i].IsMode2 ? "MODE2/2352" : "AUDIO", builder.TrackStarts[i]));
+                }
             }
-            stream.Dispose();
+            finally
+            {
+                stream.Dispose();
+            }
             if (outputType == OutputType.CCD)
             {
                 File.WriteAllText(name + ".ccd", CloneCD(tracks, builder.TrackStarts.Count > 0 ? builder.TrackStarts.Last() + info.XATracks.Last().Length : builder.Sectors));

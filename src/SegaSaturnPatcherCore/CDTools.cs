@@ -44,9 +44,10 @@ namespace SegaSaturnPatcher
                 process.StandardInput.WriteLine(password);
                 process.StandardInput.WriteLine(password);
                 process.StandardInput.WriteLine(password);
-                while (process.StandardOutput.Read() > 0)
+                string line;
+                while ((line = process.StandardOutput.ReadLine()) != null)
                 {
-                    Console.WriteLine(process.StandardOutput.ReadLine());
+                    Console.WriteLine(line);
                 }
                 process.WaitForExit();
             }

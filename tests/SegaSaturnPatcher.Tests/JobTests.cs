@@ -121,6 +121,17 @@ namespace SegaSaturnPatcher.Tests
             var output = Disc.Run(name + ".cue");
             Assert.Contains($"Track 02: AUDIO at {dataSectors}, {Disc.AudioSectors} sectors", output);
             Assert.Equal(Lines(Disc.Run(Disc.Cue), "Files"), Lines(output, "Files"));
+
+            // A track file that is gone by the time of the build fails it, and leaves the image closed.
+            var folder = Path.GetDirectoryName(name);
+            File.Copy(Disc.Iso, Path.Combine(folder, "data.iso"));
+            File.WriteAllBytes(Path.Combine(folder, "audio.bin"), new byte[2352]);
+            File.WriteAllText(Path.Combine(folder, "two.cue"), "FILE \"data.iso\" BINARY\n  TRACK 01 MODE1/2048\n    INDEX 01 00:00:00\n"
+                + "FILE \"audio.bin\" BINARY\n  TRACK 02 AUDIO\n    INDEX 01 00:00:00\n");
+            var info = BuildDisc.Open(Path.Combine(folder, "two.cue"));
+            File.Delete(Path.Combine(folder, "audio.bin"));
+            Assert.Throws<FileNotFoundException>(() => BuildDisc.Build(info, Path.Combine(folder, "two"), OutputType.BIN));
+            File.Open(Path.Combine(folder, "two.bin"), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
 
         [Fact]
