@@ -21,6 +21,7 @@ namespace Syncfusion.XForms.WPF.Graphics
         private WPoint endPoint;
         private SfGradientBrush gradientBrush;
         private WGradientStopCollection gradientStops;
+        private System.Collections.IEnumerable subscribedStops;
         private WPoint center;
         private double radius;
 
@@ -218,9 +219,22 @@ namespace Syncfusion.XForms.WPF.Graphics
 
         private void SetGradientStops()
         {
+            if (this.subscribedStops != null)
+            {
+                foreach (SfGradientStop stop in this.subscribedStops)
+                {
+                    stop.PropertyChanged -= Gradient_PropertyChanged;
+                }
+            }
+
+            this.subscribedStops = gradientBrush.GradientStops;
             if (gradientBrush.GradientStops.Count > 0)
             {
                 this.AddGradientStops(gradientBrush);
+            }
+            else
+            {
+                this.gradientStops = new WGradientStopCollection();
             }
         }
 

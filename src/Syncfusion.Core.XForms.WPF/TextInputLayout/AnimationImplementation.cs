@@ -32,6 +32,8 @@ namespace Syncfusion.XForms.UWP.TextInputLayout
                 translateTransform.Y = yPosition;
                 scaleTransform.ScaleX = scale;
                 scaleTransform.ScaleY =scale;
+                prevTranslatedX = xPosition;
+                prevTranslatedY = yPosition;
             }
             else
             {
