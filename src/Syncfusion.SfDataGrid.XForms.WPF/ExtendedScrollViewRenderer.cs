@@ -491,8 +491,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                     Container.HorizontalOffset += lastVisibleColumnInfo.ClippedCornerExtent;
                     Container.VerticalOffset += lastVisibleRowInfo.ClippedCornerExtent;
                 }
-
-                if (lastVisibleColumnInfo.LineIndex == Container.ScrollColumns.FirstFooterLineIndex - 1 &&
+                else if (lastVisibleColumnInfo.LineIndex == Container.ScrollColumns.FirstFooterLineIndex - 1 &&
                      lastVisibleColumnInfo.ClippedSize >= lastVisibleColumnInfo.Size / 2)
                 {
                     Container.HorizontalOffset += lastVisibleColumnInfo.ClippedCornerExtent;

@@ -67,6 +67,11 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
             base.OnElementChanged(e);
             if (e.NewElement != null)
             {
+                if (this.longPressTimer != null)
+                {
+                    this.longPressTimer.Stop();
+                    this.longPressTimer.Tick -= OnLongPressTimerTick;
+                }
                 this.longPressTimer = new System.Windows.Threading.DispatcherTimer();
                 this.longPressTimer.Interval = new System.TimeSpan(0, 0, 0, 0, 500);
                 this.longPressTimer.Tick += OnLongPressTimerTick;
@@ -123,6 +128,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         {
             if (disposing && this.longPressTimer != null)
             {
+                this.longPressTimer.Stop();
                 this.longPressTimer.Interval = TimeSpan.Zero;
                 this.longPressTimer.Tick -= OnLongPressTimerTick;
                 this.longPressTimer = null;

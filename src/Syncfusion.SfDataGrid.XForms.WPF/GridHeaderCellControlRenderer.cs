@@ -72,6 +72,11 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
 
                 this.Control.UseLayoutRounding = false;
 
+                if (this.longPressTimer != null)
+                {
+                    this.longPressTimer.Stop();
+                    this.longPressTimer.Tick -= OnLongPressTimerTick;
+                }
                 this.longPressTimer = new System.Windows.Threading.DispatcherTimer();
                 this.longPressTimer.Interval = new TimeSpan(0, 0, 0, 0, 500);
                 this.longPressTimer.Tick += OnLongPressTimerTick;
@@ -433,6 +438,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
 
                 if (this.longPressTimer != null)
                 {
+                    this.longPressTimer.Stop();
                     this.longPressTimer.Interval = TimeSpan.Zero;
                     this.longPressTimer.Tick -= OnLongPressTimerTick;
                     this.longPressTimer = null;

@@ -103,7 +103,8 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                 || e.PropertyName == "NeedToInvalidate"
                 || e.PropertyName == "BorderColor"
                 || e.PropertyName == "BorderThickness"
-                || e.PropertyName == "Visibility")
+                || e.PropertyName == "Visibility"
+                || e.PropertyName == "Clip")
             {
                 // WPF-32465 - Rendered the brush color and border width of the last column border on the new column while scrolling the SfDataGrid.
                 bool isLeft = this.GetIsLeft();

@@ -52,6 +52,11 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
 
 
                 //timer for long press action
+                if (this.longPressTimer != null)
+                {
+                    this.longPressTimer.Stop();
+                    this.longPressTimer.Tick -= OnLongPressTimerTick;
+                }
                 this.longPressTimer = new Timer();
                 this.longPressTimer.Interval = new TimeSpan(0, 0, 0, 0, 500);
                 this.longPressTimer.Tick += OnLongPressTimerTick;
@@ -140,7 +145,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
 
         private void StopLongPressTimer()
         {
-            if (this.longPressTimer != null && !this.isReleased)
+            if (this.longPressTimer != null)
                 this.longPressTimer.Stop();
         }
 
@@ -184,7 +189,12 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         }
         private void Control_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            this.HandleSortAction();
+            if (!this.isLongPressed)
+            {
+                this.HandleSortAction();
+            }
+            this.isReleased = true;
+            this.isLongPressed = false;
         }
 
         void OnRowHeaderCellRendererMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -218,6 +228,7 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
                 Control.TouchUp -= OnRowHeaderCellRendererTouchUp;
                 if (this.longPressTimer != null)
                 {
+                    this.longPressTimer.Stop();
                     this.longPressTimer.Interval = new TimeSpan(0);
                     this.longPressTimer.Tick -= OnLongPressTimerTick;
                     this.longPressTimer = null;

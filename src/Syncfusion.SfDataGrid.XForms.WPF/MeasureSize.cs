@@ -117,9 +117,11 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         {
             if (grid != null && view != null)
             {
-                CreateRenderer(view, grid.Parent);
+                var renderer = CreateRenderer(view, grid.Parent);
 
                 size = view.Measure(double.PositiveInfinity, double.PositiveInfinity);
+
+                renderer.Dispose();
 
                 return size.Request.Width;
             }
@@ -164,12 +166,14 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         {
             if (grid != null && view != null)
             {
-                CreateRenderer(view, grid.Parent);
+                var renderer = CreateRenderer(view, grid.Parent);
 
                 if (column == null)
                     size = view.Measure(grid.RowHeaderWidth, double.PositiveInfinity);
                 else
                     size = view.Measure(column.ActualWidth, double.PositiveInfinity);
+
+                renderer.Dispose();
 
                 return size.Request.Height;
             }
@@ -214,12 +218,14 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         {
             if (grid != null && view != null)
             {
-                CreateRenderer(view, grid.Parent);
+                var renderer = CreateRenderer(view, grid.Parent);
 
                 if (column == null)
                     size = view.Measure(grid.RowHeaderWidth, double.PositiveInfinity);
                 else
                     size = view.Measure(stackedColumnWidth, double.PositiveInfinity);
+
+                renderer.Dispose();
 
                 return size.Request.Height;
             }

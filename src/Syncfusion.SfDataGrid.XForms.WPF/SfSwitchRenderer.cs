@@ -31,6 +31,11 @@ namespace Syncfusion.SfDataGrid.XForms.WPF
         protected override void OnElementChanged(ElementChangedEventArgs<SfSwitchControl> e)
         {
             base.OnElementChanged(e);            
+            if (e.OldElement != null)
+            {
+                e.OldElement.Toggled -= Element_Toggled;
+            }
+
             if (e.NewElement != null)
             {
                 var parent = new Border();
